@@ -794,7 +794,7 @@ public class Field : MonoBehaviour
         FailMoveAnimator.Play("NoWay");
     }
 
-    public void CheckMerger(Cell clm, bool addNums)
+    public void CheckMerger(Cell clm, bool addNums = false)
     {
         StartCoroutine(CheckMergerCoroutine(clm, addNums));
     }

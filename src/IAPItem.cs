@@ -1,8 +1,4 @@
 using UnityEngine;
-using TMPro;
-using Torvono.Controllers;
-using Torvono.Data;
-using Torvono.PullZoomer.UI;
 using UnityEngine.UI;
 
 

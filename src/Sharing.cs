@@ -1,13 +1,8 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using DG.Tweening;
-using UnityEngine.EventSystems;
-using Torvono.Data;
 using rg.eco;
 using VoxelBusters.NativePlugins;
-using eDoctor;
-using VoxelBusters.Utility;
 using Facebook.Unity;
 
 /// <summary>

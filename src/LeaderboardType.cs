@@ -1,0 +1,6 @@
+public enum LeaderboardType
+{
+    Global,
+    ArroundYou,
+    Friends
+}

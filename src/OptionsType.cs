@@ -1,0 +1,7 @@
+public enum OptionsType
+{
+    Sound,
+    Music,
+    Vibro,
+    GQuality
+}

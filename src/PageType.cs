@@ -1,0 +1,5 @@
+public enum PageType
+{
+    MainLobby,
+    GamePlay
+}

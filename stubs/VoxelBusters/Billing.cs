@@ -1,0 +1,60 @@
+// Stands in for CPNP billing. Prices are not looked up anywhere: a product's LocalizedPrice is "$" + (0.99 + its index in the requested array), e.g. $0.99, $1.99, $2.99.
+// Purchases answer unpaid (FAILED, "Payment not completed") unless a test called Billing.SetPaidForTests(true).
+using System.Globalization;
+using UnityEngine;
+
+namespace VoxelBusters.NativePlugins
+{
+    public enum eBillingTransactionState { PURCHASED, FAILED, RESTORED, REFUNDED }
+
+    public class BillingProduct
+    {
+        public string Name { get; set; }
+        public string ProductIdentifier { get; set; }
+        public bool IsConsumable { get; set; }
+        public string LocalizedPrice { get; set; }
+
+        public BillingProduct(string name, string productIdentifier, bool isConsumable)
+        {
+            Name = name;
+            ProductIdentifier = productIdentifier;
+            IsConsumable = isConsumable;
+        }
+    }
+
+    public class BillingTransaction
+    {
+        public string ProductIdentifier { get; set; }
+        public eBillingTransactionState TransactionState { get; set; }
+        public string Error { get; set; }
+    }
+
+    public class Billing
+    {
+        public delegate void RequestForBillingProductsCompletion(BillingProduct[] _products, string _error);
+        public delegate void BuyProductCompletion(BillingTransaction _transaction);
+
+        public static event RequestForBillingProductsCompletion DidFinishProductsRequest;
+        public static event BuyProductCompletion DidFinishProductPurchase;
+
+        static bool paid;
+
+        /// <summary>Host member for tests: makes later purchases paid.</summary>
+        public static void SetPaidForTests(bool isPaid) { paid = isPaid; }
+
+        public void RequestForBillingProducts(BillingProduct[] products)
+        {
+            for (int i = 0; i < products.Length; i++)
+                products[i].LocalizedPrice = "$" + (0.99 + i).ToString("0.00", CultureInfo.InvariantCulture);
+            if (DidFinishProductsRequest != null) DidFinishProductsRequest(products, null);
+        }
+
+        public void BuyProduct(BillingProduct product)
+        {
+            var transaction = new BillingTransaction { ProductIdentifier = product.ProductIdentifier };
+            transaction.TransactionState = paid ? eBillingTransactionState.PURCHASED : eBillingTransactionState.FAILED;
+            transaction.Error = paid ? null : "Payment not completed";
+            if (DidFinishProductPurchase != null) DidFinishProductPurchase(transaction);
+        }
+    }
+}
