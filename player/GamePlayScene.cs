@@ -235,7 +235,7 @@ static class GamePlayScene
 			"PoolNextParentTransform", next.transform, "PoolMagicScoreParentTransform", magicPool.transform,
 			"MagicTargetTransform", scoreText.transform, "MagicScorePrefab", magic, "MagicPS", magicPS,
 			"textFailMove", failText.transform, "FailMoveAnimator", failAnim, "nextCellPrefab", nextCell,
-			"nextCellParent", next.transform, "CellLightControll", light);
+			"nextCellParent", next.transform, "CellLightControll", light, "RocketFailCell", new List<Cell>(), "corners", new Vector3[0]);
 		return field;
 	}
 

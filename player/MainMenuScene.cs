@@ -400,6 +400,7 @@ static class MainMenuScene
 		Kit.Button("ShareGoogle", go, rc.RecomendGoogle, "Google+");
 		Kit.Button("ShareTwitter", go, rc.RecomendTwitter, "Twitter");
 		Kit.Button("Invite", go, () => FacebookController.Instance.Invite(), "Invite friends");
+		Kit.Button("SendGift", go, () => FacebookController.Instance.SendGift(FacebookController.Instance.Friends.ConvertAll(f => f.FacebookID)), "Send a gift");
 		Kit.Button("Gifts", go, () => FacebookController.Instance.GetGifts(), "Gifts");
 		Kit.Button("Tweet", go, () => TwitterController.Instance.TweetWithImage(), "Tweet");
 		Kit.Button("TweetScreenshot", go, () => TwitterController.Instance.TweetWithScreenshot(), "Tweet a screenshot");

@@ -134,6 +134,7 @@ namespace UnityEngine
 		// Moves free bodies and sends OnCollisionEnter2D when one starts touching a collider of a body-less or kinematic object.
 		internal static void Step(float dt)
 		{
+			Collider2D[] all = null;
 			foreach (Rigidbody2D b in ConsoleEngine.bodies.ToArray())
 			{
 				if (!b.Dynamic) continue;
@@ -145,7 +146,7 @@ namespace UnityEngine
 				if (own == null || !own.Live) continue;
 				Vector2 c = own.Center;
 				float r = own.Reach;
-				foreach (Collider2D o in ConsoleEngine.colliders.ToArray())
+				foreach (Collider2D o in all ??= ConsoleEngine.colliders.ToArray())
 				{
 					if (o.go == b.go || !o.Live) continue;
 					Rigidbody2D ob = o.GetComponent<Rigidbody2D>();
