@@ -12,4 +12,39 @@ public class MainMenuTests
 		Assert.Contains("SoundJSON", prefs);
 		Assert.Contains("\\\"firstStart\\\":true", prefs);
 	}
+
+	[Fact]
+	public void Pages_OpenFromTheMenu_AndTheBackKeyReturns_ThenExitQuits()
+	{
+		using GameRun game = new GameRun();
+		string output = game.Run("wait 1", "tap Play", "show PopupFirst", "tap PopupFirst/Tutorial", "wait 1", "show Pages/Tutorial",
+			"tap PlayTutorial", "wait 1", "show Earth", "key escape", "wait 1",
+			"tap About", "wait 1", "tap WWW", "tap Mail", "key escape", "wait 1",
+			"tap Achievements", "wait 1", "show Pages/Achievements/TestAchievement", "key escape", "wait 1",
+			"tap Recommend", "wait 1", "show Pages/Recomended/Invite", "key escape", "wait 1",
+			"show Pages/MainMenu/Play", "key escape", "wait 1", "show PopupExit/Question", "tap PopupExit/Yes", "show MainMenu");
+		Assert.Contains("PopupFirst\n", output);
+		Assert.Contains("PlayTutorial [PlayTutorial]", output);
+		Assert.Contains("Stage1 [Stage1]\n    Text \"Unlocked\"", output);
+		Assert.Contains("Stage2 [Stage2] (not interactable)\n    Text \"Locked\"\n    LockLevel", output);
+		Assert.Contains("Open URL: https://game.example/", output);
+		Assert.Contains("Open URL: mailto:support@game.example", output);
+		Assert.Contains("TestAchievement\n", output);
+		Assert.Contains("Invite [Invite]", output);
+		Assert.Contains("Play [Play]", output);
+		Assert.DoesNotContain("No such object", output);
+		string afterYes = output.Substring(output.IndexOf("Question \"", StringComparison.Ordinal));
+		Assert.DoesNotContain("MainMenu\n", afterYes);
+	}
+
+	[Fact]
+	public void Settings_AreSavedAndApplied_AndComeBackAfterARestart()
+	{
+		using GameRun game = new GameRun();
+		string first = game.Run("wait 1", "tap Options", "wait 1", "tap ToggleSound", "tap ToggleVibro", "tap Pages/Options/Back", "wait 1", "quit");
+		Assert.DoesNotContain("Sound: ClickMenu", first.Substring(first.LastIndexOf("Sound: OpenMenu", StringComparison.Ordinal)));
+		string second = game.Run("wait 1", "tap Options", "wait 1", "show Pages/Options", "quit");
+		Assert.Contains("ToggleMusic (on)\n  ToggleSound (off)\n  ToggleVibro (off)\n  ToggleGQuality (on)", second);
+		Assert.DoesNotContain("Sound:", second);
+	}
 }
