@@ -22,8 +22,11 @@ static class GamePlayScene
 	static readonly int[] W = { 6, 7, 6 };
 	static readonly int[] H = { 7, 7, 7 };
 	static readonly string[] Shapes = { "Hex", "Square", "Rhomb" };
+	// Objects one part of the build hands to another.
 	static Text scoreText;
 	static RocketData rocketData;
+	static Coin coin;
+	static Image menuImage, magicImage;
 
 	public static void Build()
 	{
@@ -35,25 +38,26 @@ static class GamePlayScene
 		GameObject ui = Canvas("Canvas", "GameController");
 		GameObject hud = Kit.Make("AnyWorkZone", ui);
 		hud.tag = "CanvasAnyWorkZone";
-		Score score = BuildHud(hud, disaster, out Coin coin, out Image menuImage, out Image magicImage, out Button menuButton, out Button magicButton);
+		Score score = BuildHud(hud, disaster);
 
 		GameObject fields = Canvas("CanvasFields", "CanvasFields");
 		GameObject zone = Kit.Make("FieldWorkZone", fields);
 		zone.tag = "CanvasFieldWorkZone";
-		Field field = BuildField(zone, score);
+		BuildField(zone);
 		BuildRocket(zone, disaster);
-		GameObject crosshair = BuildCrosshair(zone, out Helpers helpers);
+		Helpers helpers = Kit.Make("Helpers", ui).AddComponent<Helpers>();
+		BuildCrosshair(zone, helpers);
 
 		LeaderboardsController leaderboards = BuildLeaderboards(ui);
 		PopupGameMenu menu = BuildGameMenu(ui, leaderboards, fieldData, score);
-		BuildHelpers(ui, helpers, crosshair, coin, menuImage, magicImage);
-		menuButton.onClick.AddListener(menu.ShowGameSettingsPopup);
+		BuildHelpers(ui, helpers);
+		menuImage.GetComponent<Button>().onClick.AddListener(menu.ShowGameSettingsPopup);
+		magicImage.GetComponent<Button>().onClick.AddListener(helpers.ShowPopup);
 		// The menu refreshes this button (and its caption's outline) before its popup shows, so it
 		// sits on the always-visible bar; it unlocks with the second Earth stage.
-		menu.ChangeMapButton = Kit.Button("ChangePlanet", menuButton.transform.parent.gameObject, menu.ChangePlanet, "Change planet");
+		menu.ChangeMapButton = Kit.Button("ChangePlanet", menuImage.transform.parent.gameObject, menu.ChangePlanet, "Change planet");
 		menu.ChangeMapButton.interactable = false;
 		menu.ChangeMapButton.GetComponentInChildren<Outline>().enabled = false;
-		magicButton.onClick.AddListener(helpers.ShowPopup);
 		BuildGameOver(ui);
 		GameObject ads = Kit.Image("PanelAds", ui, "PanelAds").gameObject;
 		ads.tag = "PanelAds";
@@ -131,7 +135,7 @@ static class GamePlayScene
 		Kit.Add<CreatorSnow>(snow, "snowPrefab", flake, "bedinCreation", begin.transform, "endCreation", end.transform, "fpsTime", 0.2f);
 	}
 
-	static Score BuildHud(GameObject hud, Disaster disaster, out Coin coin, out Image menuImage, out Image magicImage, out Button menuButton, out Button magicButton)
+	static Score BuildHud(GameObject hud, Disaster disaster)
 	{
 		GameObject top = Kit.Make("TopPanel", hud);
 		Place(top, 0, 860);
@@ -172,17 +176,15 @@ static class GamePlayScene
 
 		GameObject bottom = Kit.Make("BottomPanel", hud);
 		Place(bottom, 0, -820);
-		menuButton = Kit.Button("GameMenuButton", bottom, null);
-		Place(menuButton.gameObject, -400, 0);
-		menuImage = menuButton.GetComponent<Image>();
-		magicButton = Kit.Button("MagicButton", bottom, null);
-		Place(magicButton.gameObject, 400, 0);
-		magicImage = magicButton.GetComponent<Image>();
-		PS("PS_MagicButton", magicButton.gameObject);
+		menuImage = Kit.Button("GameMenuButton", bottom, null).GetComponent<Image>();
+		Place(menuImage.gameObject, -400, 0);
+		magicImage = Kit.Button("MagicButton", bottom, null).GetComponent<Image>();
+		Place(magicImage.gameObject, 400, 0);
+		PS("PS_MagicButton", magicImage.gameObject);
 		return score;
 	}
 
-	static Field BuildField(GameObject zone, Score score)
+	static void BuildField(GameObject zone)
 	{
 		GameObject go = Kit.Make("Field", zone);
 		Place(go, 0, -60);
@@ -228,7 +230,7 @@ static class GamePlayScene
 		Kit.Prefab(line);
 
 		CellLightControll light = go.AddComponent<CellLightControll>();
-		Field field = Kit.Add<Field>(go, "cellPrefab", cells, "cellSpritePrefabs", sprites, "cellParent", parents,
+		Kit.Add<Field>(go, "cellPrefab", cells, "cellSpritePrefabs", sprites, "cellParent", parents,
 			"cellSprite", Kit.Sprites("Unit", 9), "cellSecondSprite", Kit.Sprites("Unit", 3, 11),
 			"fireColor", new List<Color> { new Color(1f, 0.5f, 0f, 1f), new Color(1f, 0.1f, 0f, 1f) },
 			"fencePrefab", fences, "lineSnakePrefab", line, "PoolParentTransform", pool.transform,
@@ -236,7 +238,6 @@ static class GamePlayScene
 			"MagicTargetTransform", scoreText.transform, "MagicScorePrefab", magic, "MagicPS", magicPS,
 			"textFailMove", failText.transform, "FailMoveAnimator", failAnim, "nextCellPrefab", nextCell,
 			"nextCellParent", next.transform, "CellLightControll", light, "RocketFailCell", new List<Cell>(), "corners", new Vector3[0]);
-		return field;
 	}
 
 	/// <summary>A cell: Cell and its collider on the root, the images, index text and effects below.</summary>
@@ -296,15 +297,16 @@ static class GamePlayScene
 	static GameObject FencePrefab(int w)
 	{
 		GameObject go = Kit.Make("Fence");
-		float half = D[w] / 2 / S, width = D[w] / 2 / S;
+		// As long as half the link: it cannot reach the links to the other neighbours.
+		float half = D[w] / 2 / S;
 		BoxCollider2D box = go.AddComponent<BoxCollider2D>();
-		box.size = new Vector2(width, D[w] / 10 / S);
+		box.size = new Vector2(half, half / 5);
 		box.offset = new Vector2(0, half);
 		Place(Kit.Image("FenceImage", go, "Fence").gameObject, 0, half);
 		GameObject p0 = Kit.Make("Point0", go);
-		Place(p0, -width / 2, half);
+		Place(p0, -half / 2, half);
 		GameObject p1 = Kit.Make("Point1", go);
-		Place(p1, width / 2, half);
+		Place(p1, half / 2, half);
 		Kit.Add<Fence>(go, "point", new List<Transform> { p0.transform, p1.transform }, "breakable", true, "strength", 1);
 		return Kit.Prefab(go);
 	}
@@ -318,7 +320,7 @@ static class GamePlayScene
 		Kit.Set(disaster, "RocketAnimator", anim);
 	}
 
-	static GameObject BuildCrosshair(GameObject zone, out Helpers helpers)
+	static void BuildCrosshair(GameObject zone, Helpers helpers)
 	{
 		GameObject crosshair = Kit.Make("Crosshair", zone, false);
 		Image image = Kit.Image("CrosshairImage", crosshair, "CrosshairScientist");
@@ -330,20 +332,17 @@ static class GamePlayScene
 		ExtinguisherControll ext = Kit.Add<ExtinguisherControll>(crosshair, "PS_Extinguisher", PS("PS_Extinguisher", crosshair));
 		// The spray starts halfway through the clip.
 		anim.AddEvent("ExtinguisherOn", 0.5f, ext.ExtinguisherON);
-		GameObject host = Kit.Make("Helpers", zone.transform.parent.gameObject);
-		helpers = host.AddComponent<Helpers>();
 		Kit.Set(helpers, "Crosshair", crosshair);
 		Kit.Set(helpers, "CrosshairImage", image);
 		Kit.Set(helpers, "CrosshairImageAdd", add);
 		Kit.Set(helpers, "CrosshairText", text);
 		Kit.Set(helpers, "CrosshairAnimator", anim);
 		Kit.Set(helpers, "CrosshairTextAnimator", textAnim);
-		return crosshair;
 	}
 
 	/// <summary>The helper popup: five helpers with their prices, the coin balance, the store button
 	/// and what shows when coins are short.</summary>
-	static void BuildHelpers(GameObject ui, Helpers helpers, GameObject crosshair, Coin coin, Image menuImage, Image magicImage)
+	static void BuildHelpers(GameObject ui, Helpers helpers)
 	{
 		GameObject popup = Kit.Make("HelpersPopup", ui);
 		Kit.Image("HelpersBack", popup, "PopupBack");

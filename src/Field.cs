@@ -846,7 +846,7 @@ public class Field : MonoBehaviour
                             yield return null;
                         }
                     }
-                    clm.SetNumber(clm.number + 1);
+                    clm.SetNumber(clm.number + 1, true);
                 }
                 // The raised piece is checked again without spawning, so chains can cascade.
                 CheckMerger(clm, false);
