@@ -363,7 +363,7 @@ static class GamePlayScene
 		UnityAction store = () => { helpers.OpenStore(); coin.ChargeCions(); };
 		GameObject storeButton = Kit.Button("StoreButton", popup, store, "Store").gameObject;
 		GameObject noMoney = Kit.Make("NoMoney", popup);
-		Kit.Button("BuyCoins", noMoney, store, "Get eCoins");
+		Kit.Button("BuyCoins", noMoney, coin.ChargeCions, "Get eCoins");
 		Kit.Button("NoMoneyBack", noMoney, helpers.NoEcoinsOff, "Back");
 		Kit.Button("CloseHelpers", popup, helpers.HidePopup, "Close");
 
@@ -491,7 +491,7 @@ static class GamePlayScene
 		Text counter = Kit.Text("RankCounter", go, "1/1");
 		GameObject loading = Kit.Image("Loading", go, "Loading", false).gameObject;
 		LeaderboardsController lc = Kit.Add<LeaderboardsController>(Kit.Make("LeaderboardsController", ui),
-			"maxResultPerPage", 10, "maxResultCount", 100, "deltaResultCount", 10,
+			"maxResultPerPage", 10, "maxResultCount", 100, "deltaResultCount", 49,
 			"disableColor", new Color(0.5f, 0.5f, 0.5f, 1f), "enableColor", Color.white);
 		LeaderboardPopup popup = Kit.Add<LeaderboardPopup>(go, "YourRank", yourRank, "ScoreList", rows, "PlanetNameText", planet,
 			"RankCounter", counter, "Loading", loading);

@@ -149,7 +149,7 @@ static class MainMenuScene
 		Text counter = Kit.Text("RankCounter", go, "1/1");
 		GameObject loading = Kit.Image("Loading", go, "Loading", false).gameObject;
 		LeaderboardsController lc = Kit.Add<LeaderboardsController>(Kit.Make("LeaderboardsController", canvas),
-			"maxResultPerPage", 10, "maxResultCount", 100, "deltaResultCount", 10,
+			"maxResultPerPage", 10, "maxResultCount", 100, "deltaResultCount", 49,
 			"disableColor", new Color(0.5f, 0.5f, 0.5f, 1f), "enableColor", Color.white);
 		LeaderboardPopup popup = Kit.Add<LeaderboardPopup>(go, "YourRank", yourRank, "ScoreList", rows, "PlanetNameText", planet,
 			"RankCounter", counter, "Loading", loading);
@@ -322,6 +322,9 @@ static class MainMenuScene
 		Social(logins, "Google", logins.LoginLogoutGoogle);
 		Social(logins, "Twitter", logins.LoginLogoutTwitter);
 		Kit.Button("TwitterAccount", social, () => TwitterController.Instance.GetAccountDetail(), "Twitter account");
+		// A received gift is cleared by its request id (printed when it was sent).
+		InputField gift = Kit.Make("GiftId", social).AddComponent<InputField>();
+		Kit.Button("ClearGift", social, () => FacebookController.Instance.ClearGift(gift.text), "Clear gift");
 		Back(page);
 	}
 

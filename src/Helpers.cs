@@ -85,13 +85,13 @@ public class Helpers : MonoBehaviour
     private void Start()
     {
         NoEcoinsOff();
+        huntButtons = Hunt.GetComponentsInChildren<Button>();
+        meButtons = ME.GetComponentsInChildren<Button>();
+        fsButtons = FS.GetComponentsInChildren<Button>();
         panel.SetActive(false);
         IsPopupActive = false;
         startCrosshairPosition = Crosshair.transform.position;
         TargetCell = null;
-        huntButtons = Hunt.GetComponentsInChildren<Button>();
-        meButtons = ME.GetComponentsInChildren<Button>();
-        fsButtons = FS.GetComponentsInChildren<Button>();
         CrosshairTextColor = CrosshairText.color;
         PS_MagicButton = MagicButtonImage.GetComponentInChildren<ParticleSystem>();
     }

@@ -253,7 +253,7 @@ namespace Facebook.Unity
             File.WriteAllText(RequestsFile, JsonConvert.SerializeObject(requests));
         }
 
-        /// <summary>Keeps one request per recipient, with the Graph id "request_recipient".</summary>
+        /// <summary>Keeps one request per recipient, with the Graph id "request_recipient", and prints each.</summary>
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
             int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
@@ -268,9 +268,11 @@ namespace Facebook.Unity
                 foreach (AppRequestRecord q in requests) next = Math.Max(next, long.Parse(q.Id.Split('_')[0]) + 1);
                 string requestId = next.ToString();
                 foreach (string id in ids)
+                {
                     requests.Add(new AppRequestRecord { Id = requestId + "_" + id, FromId = FacebookUsers.IdOf(user), FromName = user, ToId = id, Message = message, Data = data, Title = title });
+                    ConsoleEngine.Print("Facebook request " + requestId + "_" + id + ": \"" + message + "\" to " + (FacebookUsers.Friends().Find(f => FacebookUsers.IdOf(f) == id) ?? id));
+                }
                 SaveRequests(requests);
-                ConsoleEngine.Print("Facebook request: \"" + message + "\" to " + string.Join(",", ids));
                 r = Result.Of(new D { ["request"] = requestId, ["to"] = string.Join(",", ids) });
             }
             if (callback != null) callback(r);

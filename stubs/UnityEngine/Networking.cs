@@ -31,6 +31,7 @@ namespace UnityEngine
 		internal static long Send(string url, string method, byte[] upload, Dictionary<string, string> headers, out byte[] body, out string error)
 		{
 			body = null; error = null;
+			if (string.IsNullOrEmpty(url)) { error = "URL is empty"; return 0; }
 			bool http = url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) || url.StartsWith("https://", StringComparison.OrdinalIgnoreCase);
 			if (!http)
 			{
