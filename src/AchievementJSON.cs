@@ -12,6 +12,8 @@ public class AchievementJSON
     {
         public string id;
         public bool complete;
+        // Registrations counted so far; Achievements completes the achievement at its goal.
+        public int progress;
 
         // Texts come from the terms "<id>Title" and "<id>Description" and are not saved.
         [JsonIgnore] public string title { get { return TF.GetEcoText(id + "Title"); } }
