@@ -31,7 +31,8 @@ static class GamePlayScene
 	public static void Build()
 	{
 		Camera camera = Kit.Make("Main Camera").AddComponent<Camera>();
-		Disaster disaster = Kit.Add<Disaster>(Kit.Make("Disaster"));
+		Disaster disaster = Kit.Add<Disaster>(Kit.Make("Disaster"), "rocketFailChance", 30, "rocketFailRenewCellCD", 5, "tornadoCD", 10, "earthCD", 15,
+			"meteoritCD", 12, "ufoCD", 20, "armagedonCD", 40, "armagedonAlarm", 3, "tornadoUnits", 3, "earthUnits", 4, "armagedonCells", 5);
 		FieldData fieldData = Kit.Add<FieldData>(Kit.Make("FieldData"));
 		BuildScenery(camera);
 
@@ -173,6 +174,16 @@ static class GamePlayScene
 		Kit.Set(disaster, "AlarmImage", alarm);
 		Kit.Set(disaster, "GameOverAlarmSprite", Kit.Sprite("GameOverAlarm"));
 		Kit.Set(disaster, "ArmagedonAlarmSprite", Kit.Sprite("ArmagedonAlarm"));
+		Kit.Anim(alarms, "Pulse", 0.5f);
+		GameObject counters = Kit.Make("Disasters", top);
+		Place(counters, 0, -120);
+		string[] names = { "Tornado", "Earth", "Meteorit", "Ufo", "Armagedon" };
+		for (int i = 0; i < names.Length; i++)
+		{
+			Text counter = Kit.Text(names[i] + "Counter", counters, "0");
+			Place(counter.gameObject, 200 * i - 400, 0);
+			Kit.Set(disaster, names[i].ToLower() + "Text", counter);
+		}
 
 		GameObject bottom = Kit.Make("BottomPanel", hud);
 		Place(bottom, 0, -820);

@@ -104,13 +104,14 @@ public class Cell : MonoBehaviour
 				if (number == 14)
 				{
 					// 14 is shown as unit 4.
-					SetNumber(4);
+					SetNumber(4, up);
 				}
 				else
 				{
 					// Numbers from 11 upward index the second sprite list from 0, so 12 uses entry
 					// 1.
 					image.sprite = Field.Instance.cellSecondSprite[number - 11];
+					if (up) Field.Instance.MagicScoreMove(this);
 				}
 			}
 			else if (number == 8)//ufo
