@@ -49,7 +49,7 @@ static class GamePlayScene
 		Helpers helpers = Kit.Make("Helpers", ui).AddComponent<Helpers>();
 		BuildCrosshair(zone, helpers);
 
-		LeaderboardsController leaderboards = BuildLeaderboards(ui);
+		LeaderboardsController leaderboards = MainMenuScene.BuildLeaderboards(ui);
 		PopupGameMenu menu = BuildGameMenu(ui, leaderboards, fieldData, score);
 		BuildHelpers(ui, helpers);
 		menuImage.GetComponent<Button>().onClick.AddListener(menu.ShowGameSettingsPopup);
@@ -484,37 +484,5 @@ static class GamePlayScene
 		Kit.Button("GameOverMenuButton", panel, over.MainMenu, "Main menu");
 		over.panel = panel;
 		Kit.Set(over, "buttonVideo", video);
-	}
-
-	static LeaderboardsController BuildLeaderboards(GameObject ui)
-	{
-		GameObject go = Kit.Make("LeaderboardPopup", ui, false);
-		Texture2D clear = MainMenuScene.Texture("ClearAvatar");
-		Kit.Image("Back", go, "LeaderboardBack");
-		Text planet = Kit.Text("PlanetName", go);
-		LBUser yourRank = MainMenuScene.Row(go, "YourRank", clear);
-		GameObject list = Kit.Make("ScoreList", go);
-		List<LBUser> rows = new List<LBUser>();
-		for (int i = 1; i <= 10; i++)
-		{
-			rows.Add(MainMenuScene.Row(list, "Row" + i, clear));
-		}
-		Text counter = Kit.Text("RankCounter", go, "1/1");
-		GameObject loading = Kit.Image("Loading", go, "Loading", false).gameObject;
-		LeaderboardsController lc = Kit.Add<LeaderboardsController>(Kit.Make("LeaderboardsController", ui),
-			"maxResultPerPage", 10, "maxResultCount", 100, "deltaResultCount", 49,
-			"disableColor", new Color(0.5f, 0.5f, 0.5f, 1f), "enableColor", Color.white);
-		LeaderboardPopup popup = Kit.Add<LeaderboardPopup>(go, "YourRank", yourRank, "ScoreList", rows, "PlanetNameText", planet,
-			"RankCounter", counter, "Loading", loading);
-		popup.PreviosOnStartPosButton = Kit.Button("First", go, lc.GetStartPage, "<<");
-		popup.PreviousButton = Kit.Button("Previous", go, lc.GetPreviousPage, "<");
-		popup.NextButton = Kit.Button("Next", go, lc.GetNextPage, ">");
-		popup.NextOnEndButton = Kit.Button("Last", go, lc.GetEndPage, ">>");
-		popup.YourRateButton = Kit.Button("AroundMe", go, lc.GetAroundPlayerScore, "Around me");
-		popup.FriendsRateButton = Kit.Button("Friends", go, lc.GetFriendsScore, "Friends");
-		popup.GlobalRateBuuton = Kit.Button("Global", go, lc.GetGlobalScore, "Global");
-		Kit.Button("CloseLeaderboard", go, lc.CloseLeaderboardPopup, "Close");
-		lc.LeaderboardPopup = popup;
-		return lc;
 	}
 }

@@ -133,7 +133,7 @@ static class MainMenuScene
 		Kit.Add<Fader>(root, "animator", anim, "overlay", overlay, "worldSprites", Kit.Sprites("FaderWorld", 3));
 	}
 
-	static LeaderboardsController BuildLeaderboards(GameObject canvas)
+	internal static LeaderboardsController BuildLeaderboards(GameObject canvas)
 	{
 		GameObject go = Kit.Make("LeaderboardPopup", canvas, false);
 		Texture2D clear = Texture("ClearAvatar");

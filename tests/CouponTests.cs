@@ -36,7 +36,7 @@ public class CouponTests
 			int[] balances = Regex.Matches(output, "^CoinBalance \"(\\d+)\"$", RegexOptions.Multiline).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
 			Assert.Equal(2, balances.Length);
 			Assert.Equal(balances[0] + 500, balances[1]);
-			Assert.Contains("\\\"ads\\\":false", File.ReadAllText(Path.Combine(game.DataDir, "PlayerPrefs.json")));
+			Assert.Contains("\\\"ads\\\":false", game.Prefs);
 		}
 		finally
 		{

@@ -1,5 +1,6 @@
-using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using static GameRun;
 
 /// <summary>Jobs 3, 4, 9, 17 and 18: choosing a stage, playing a field, the in-game menu, scenery,
 /// focus and pause. Boards are written as "cell:unit ... / queue |fences".</summary>
@@ -11,24 +12,14 @@ public class FieldTests
 	/// ChooseWorld.</summary>
 	static string[] Craft(GameRun game, int world, int map, string units, string queue, int difficulty = 0, string snake = "", bool last = true)
 	{
-		int[] cells = new int[world == 1 ? 49 : 42];
-		if (units == "full")
-		{
-			// Every cell but 0 taken, no two neighbours alike in any world.
-			cells = cells.Select((c, i) => i == 0 ? 0 : 1 + 2 * (i / 6 % 2) + i % 2).ToArray();
-		}
-		foreach (string u in units.Split(' ', StringSplitOptions.RemoveEmptyEntries).Where(u => u.Contains(':')))
-		{
-			cells[int.Parse(u.Split(':')[0])] = int.Parse(u.Split(':')[1]);
-		}
-		string field = "{\"fullScore\":500,\"cell\":[" + string.Join(",", cells) + "],\"rocketFail\":[" + string.Join(",", new int[cells.Length])
-			+ "],\"nextCell\":[" + queue + "],\"snake\":[" + snake + "],\"tornado\":50,\"ufo\":50,\"earth\":50,\"meteorit\":50,\"armagedon\":50}";
+		int size = world == 1 ? 49 : 42;
+		// "full": every cell but 0 taken, no two neighbours alike in any world.
+		IEnumerable<int> cells = units == "full" ? Enumerable.Range(1, size - 1).SelectMany(i => new[] { i, 1 + 2 * (i / 6 % 2) + i % 2 }) : units.Split(' ', ':').Select(int.Parse);
 		string stages = "[" + string.Join(",", Enumerable.Repeat("{\"Unlocked\":true,\"maxScore\":0}", 5)) + "]";
-		Dictionary<string, object> prefs = new Dictionary<string, object>
+		JsonObject prefs = new JsonObject
 		{
 			["SoundJSON"] = "{\"sound\":true,\"music\":true,\"vibro\":true,\"gQuality\":true,\"firstStart\":false}",
 			["WorldJSON"] = "{\"world0\":" + stages + ",\"world1\":" + stages + ",\"world2\":" + stages + "}",
-			["Difficulty" + difficulty + "World" + world + "Map" + map] = field,
 			["LastDificulty"] = difficulty,
 		};
 		if (last)
@@ -36,7 +27,8 @@ public class FieldTests
 			prefs["LastPlanet"] = world;
 			prefs["LastMap"] = map;
 		}
-		File.WriteAllText(Path.Combine(game.DataDir, "PlayerPrefs.json"), JsonSerializer.Serialize(prefs));
+		game.Save("{\"fullScore\":500,\"nextCell\":[" + queue + "],\"snake\":[" + snake + "],\"tornado\":50,\"ufo\":50,\"earth\":50,\"meteorit\":50,\"armagedon\":50}",
+			cells.ToArray(), [], prefs, "Difficulty" + difficulty + "World" + world + "Map" + map, size, true);
 		return new[] { "wait 1", "tap Play", "wait 1", "tap " + Planets[world] + "/Stage" + (map + 1), "tap Panel/Continue", "wait 2" };
 	}
 
@@ -55,25 +47,20 @@ public class FieldTests
 		return boards;
 	}
 
-	static string Prefs(GameRun game)
-	{
-		return File.ReadAllText(Path.Combine(game.DataDir, "PlayerPrefs.json")).Replace("\\\"", "\"");
-	}
-
 	[Fact]
 	public void ChooseStage_TogglesSavedAsMask_NewStageShowsBoardAndQueue_SavedFieldOffersContinueOrNewGame()
 	{
 		using GameRun game = new GameRun();
 		string[] open = { "wait 1", "tap Play", "tap PopupFirst/Play", "wait 1" };
-		string output = game.Run(open.Concat(new[] { "show Earth", "tap Dragon", "tap GreatMerger", "tap Earth/Stage1", "wait 2", "show Field", "quit" }).ToArray());
+		string output = game.Run(open, "show Earth", "tap Dragon", "tap GreatMerger", "tap Earth/Stage1", "wait 2", "show Field", "quit");
 		Assert.Contains("Stage1 [Stage1]\n    Text \"Unlocked\"", output);
 		string board = Assert.Single(Boards(output));
 		Assert.Matches(@"^(\d+:[123] ){5}/ [123](,[123]){4} \|2$", board);
-		Assert.Contains("\"LastDificulty\": 5", Prefs(game));
-		Assert.Contains("Difficulty5World0Map0", Prefs(game));
+		Assert.Contains("\"LastDificulty\": 5", game.Prefs);
+		Assert.Contains("Difficulty5World0Map0", game.Prefs);
 
-		output = game.Run(open.Concat(new[] { "show Dragon", "show GreatMerger", "show Birth", "tap Earth/Stage1", "show ChooseWorld/Panel",
-			"tap Panel/NewGame", "wait 2", "show Field", "quit" }).ToArray());
+		output = game.Run(open, "show Dragon", "show GreatMerger", "show Birth", "tap Earth/Stage1", "show ChooseWorld/Panel",
+			"tap Panel/NewGame", "wait 2", "show Field", "quit");
 		Assert.Contains("Dragon (on)\nGreatMerger (on)\nBirth (off)", output);
 		Assert.Contains("Header \"Earth: Stage 1\"\n  Continue [Continue]\n    Text \"Continue\"\n  NewGame [NewGame]", output);
 		Assert.Contains("Not have field data JSON", output);
@@ -86,20 +73,20 @@ public class FieldTests
 	{
 		using GameRun game = new GameRun();
 		// Cell 0 fenced in by the snake, cell 30 walled in by units, three flowers around cell 16.
-		string[] start = Craft(game, 0, 0, "7:2 10:2 15:2 17:2 24:4 30:1 31:3 36:3 37:4", "1,2,1,2,1", 0,
-			"{\"path\":[14,21,27,26,25,19],\"segments\":[{\"cellID\":0,\"position\":4},{\"cellID\":0,\"position\":8},{\"cellID\":0,\"position\":12}]}");
-		string output = game.Run(start.Concat(new[] { "show Field", "tap Cell7", "tap Cell0", "wait 0.5", "show FailMove", "wait 1", "tap Cell30", "tap Cell12",
-			"wait 1", "tap Cell7", "tap Cell16", "wait 3", "show Field", "show ScoreText", "tap Cell16", "tap Cell40", "wait 3", "show Field", "quit" }).ToArray());
+		string output = game.Run(Craft(game, 0, 0, "7:2 10:2 15:2 17:2 24:4 30:1 31:3 36:3 37:4", "1,2,1,2,1", 0,
+			"{\"path\":[14,21,27,26,25,19],\"segments\":[{\"cellID\":0,\"position\":4},{\"cellID\":0,\"position\":8},{\"cellID\":0,\"position\":12}]}"),
+			"show Field", "tap Cell7", "tap Cell0", "wait 0.5", "show FailMove", "wait 1", "tap Cell30", "tap Cell12", "wait 1", "tap Cell7",
+			"tap Cell16", "wait 3", "show Field", "show ScoreText", "tap Cell16", "tap Cell40", "wait 3", "show Field", "quit");
 		List<string> boards = Boards(output);
 		Assert.Equal("7:2 10:2 15:2 17:2 24:4 30:1 31:3 36:3 37:4 / 1,2,1,2,1 |3", boards[0]);
 		Assert.Contains("FailMove\n  TextFailMove \"No way!\"", output);
-		Assert.Equal(2, Regex.Matches(output, "Sound: wrongmove\nVibrate\n").Count);
+		Assert.Equal(2, Count(output, "Sound: wrongmove\nVibrate\n"));
 		Assert.Equal("16:3 24:4 30:1 31:3 36:3 37:4 / 1,2,1,2,1 |3", boards[1]);
 		Assert.Contains("ScoreText \"64\"", output);
 		Assert.Matches(@"^(\d+:\d+ ){11}/ \d+(,\d+){4} \|3$", boards[2]);
 		Assert.Contains(" 40:3 ", boards[2]);
-		Assert.Equal(2, Regex.Matches(output, "Sound: snake").Count);
-		Assert.Contains("\"step\":2", Prefs(game));
+		Assert.Equal(2, Count(output, "Sound: snake"));
+		Assert.Contains("\\\"step\\\":2", game.Prefs);
 	}
 
 	[Fact]
@@ -115,8 +102,8 @@ public class FieldTests
 		for (int w = 0; w < 3; w++)
 		{
 			string[] m = moves[w].Split(' ');
-			string output = game.Run(Craft(game, w, maps[w], boards[w], "4,4,4,4,4").Concat(new[] { "show CanvasBackground", "tap Cell0", "tap Cell" + m[0], "wait 1",
-				"tap Cell" + m[1], "tap Cell" + m[2], "wait 3", "show Field", "show ScoreText", "quit" }).ToArray());
+			string output = game.Run(Craft(game, w, maps[w], boards[w], "4,4,4,4,4"), "show CanvasBackground", "tap Cell0", "tap Cell" + m[0], "wait 1",
+				"tap Cell" + m[1], "tap Cell" + m[2], "wait 3", "show Field", "show ScoreText", "quit");
 			Assert.Contains("Vibrate", output);
 			Assert.StartsWith("0:2 1:3 " + (w == 0 ? "6:3 " : "") + "7:3 " + m[2] + ":2 /", Assert.Single(Boards(output)));
 			Assert.Contains("ScoreText \"" + scores[w] + "\"", output);
@@ -133,9 +120,8 @@ public class FieldTests
 	public void DifficultyFlags_GreatMergerTakesSix_DragonKeepsTheBoyScout_BirthSpawnsAfterAMerge_SecondChainBrings11To13()
 	{
 		using GameRun game = new GameRun();
-		string[] start = Craft(game, 0, 0, "8:1 13:1 15:1 19:1 20:1 40:1 22:2 29:2 35:2 39:2", "4,4,4,4,4", 4);
-		string output = game.Run(start.Concat(new[] { "tap Cell40", "tap Cell14", "wait 3", "show Field", "tap Cell39", "tap Cell28", "wait 3",
-			"show Field", "show ScoreText", "quit" }).ToArray());
+		string output = game.Run(Craft(game, 0, 0, "8:1 13:1 15:1 19:1 20:1 40:1 22:2 29:2 35:2 39:2", "4,4,4,4,4", 4),
+			"tap Cell40", "tap Cell14", "wait 3", "show Field", "tap Cell39", "tap Cell28", "wait 3", "show Field", "show ScoreText", "quit");
 		List<string> boards = Boards(output);
 		Assert.Equal("14:2 22:2 29:2 35:2 39:2 / 4,4,4,4,4 |0", boards[0]);
 		Assert.Matches(@"^(\d+:\d+ ){10}/", boards[1]);
@@ -143,32 +129,30 @@ public class FieldTests
 		Assert.DoesNotContain("39:2", boards[1]);
 		Assert.Contains("ScoreText \"192\"", output);
 
-		start = Craft(game, 0, 0, "8:5 13:5 15:5 33:5", "1,2,3,1,2", 3);
-		output = game.Run(start.Concat(new[] { "tap Cell33", "tap Cell14", "wait 3", "show Field", "show ScoreText", "quit" }).ToArray());
+		output = game.Run(Craft(game, 0, 0, "8:5 13:5 15:5 33:5", "1,2,3,1,2", 3), "tap Cell33", "tap Cell14", "wait 3", "show Field", "show ScoreText", "quit");
 		Assert.Matches(@"^(\d+:[123] ){0,5}14:6 (\d+:[123] ){0,5}/ \d+(,\d+){4} \|0$", Assert.Single(Boards(output)));
 		Assert.Matches(@"^(\d+:\d+ ){6}/", Assert.Single(Boards(output)));
 		Assert.DoesNotContain("Sound: RocketWOw", output);
 		Assert.Contains("ScoreText \"160\"", output);
 
 		// Second-chain pieces merge and score too; each new board brings ten random pieces.
-		start = Craft(game, 0, 0, "8:11 13:11 15:11 33:11", "4,4,4,4,4", 8);
-		output = game.Run(start.Concat(new[] { "tap Cell33", "tap Cell14", "wait 3", "show Field", "show ScoreText",
-			"tap GameMenuButton", "tap Restart", "wait 3", "show Field", "tap GameMenuButton", "tap Restart", "wait 3", "show Field", "quit" }).ToArray());
+		output = game.Run(Craft(game, 0, 0, "8:11 13:11 15:11 33:11", "4,4,4,4,4", 8), "tap Cell33", "tap Cell14", "wait 3", "show Field", "show ScoreText",
+			"tap GameMenuButton", "tap Restart", "wait 3", "show Field", "tap GameMenuButton", "tap Restart", "wait 3", "show Field", "quit");
 		Assert.Equal("14:12 / 4,4,4,4,4 |0", Boards(output)[0]);
 		Assert.Contains("ScoreText \"352\"", output);
-		Assert.Matches(@"\[Unit1[123]\]", output.Substring(output.IndexOf("Not have field data", StringComparison.Ordinal)));
+		Assert.Matches(@"\[Unit1[123]\]", After(output, "Not have field data"));
 	}
 
 	[Fact]
 	public void GameMenu_SettingsToggle_MainMenuAndChangePlanet_ContinueResumesBoardSnakeAndQueue_AlsoAfterARestart()
 	{
 		using GameRun game = new GameRun();
-		string[] start = Craft(game, 0, 0, "7:2 30:3", "1,2,3,1,2", 0,
-			"{\"path\":[14,21,27,26,25,19],\"segments\":[{\"cellID\":19,\"position\":4},{\"cellID\":14,\"position\":8}]}");
-		string output = game.Run(start.Concat(new[] { "tap Cell7", "tap Cell0", "wait 3", "show Field",
-			"tap GameMenuButton", "show PopupGameSettings", "tap Settings", "wait 1", "tap ToggleSound", "tap ToggleVibro", "show PopupSettings", "tap CloseSettings", "wait 1",
+		string output = game.Run(Craft(game, 0, 0, "7:2 30:3", "1,2,3,1,2", 0,
+			"{\"path\":[14,21,27,26,25,19],\"segments\":[{\"cellID\":19,\"position\":4},{\"cellID\":14,\"position\":8}]}"),
+			"tap Cell7", "tap Cell0", "wait 3", "show Field", "tap GameMenuButton", "show PopupGameSettings", "tap Settings", "wait 1", "tap ToggleSound",
+			"tap ToggleVibro", "show PopupSettings", "tap CloseSettings", "wait 1",
 			"key escape", "show PopupExit", "tap ExitNo", "wait 1", "tap GameMenuButton", "tap ToMainMenu", "wait 2", "tap MainMenu/Continue", "wait 3", "show Field",
-			"tap GameMenuButton", "tap ChangePlanet", "wait 2", "tap Earth/Stage1", "tap Panel/Continue", "wait 3", "show Field", "quit" }).ToArray());
+			"tap GameMenuButton", "tap ChangePlanet", "wait 2", "tap Earth/Stage1", "tap Panel/Continue", "wait 3", "show Field", "quit");
 		List<string> boards = Boards(output);
 		Assert.Matches(@"^0:2 (\d+:\d+ ){6}/ \d+(,\d+){4} \|2$", boards[0]);
 		Assert.Equal(new[] { boards[0], boards[0] }, boards.Skip(1));
@@ -176,7 +160,7 @@ public class FieldTests
 		Assert.Contains("ToggleMusic (on)\n  ToggleSound (off)\n  ToggleVibro (off)", output);
 		Assert.Contains("PopupExit\n  Question \"Leave for the main menu?\"", output);
 		Assert.DoesNotContain("No such object", output);
-		Assert.Contains("\"step\":1", Prefs(game));
+		Assert.Contains("\\\"step\\\":1", game.Prefs);
 
 		output = game.Run("wait 1", "tap MainMenu/Continue", "wait 3", "show Field", "quit");
 		Assert.Equal(boards[0], Assert.Single(Boards(output)));
@@ -188,16 +172,16 @@ public class FieldTests
 	{
 		using GameRun game = new GameRun();
 		string[] start = Craft(game, 0, 0, "full", "1,2,3,1,2", 0, "", false);
-		string output = game.Run(start.Take(1).Append("show MainMenu/Continue").Concat(start.Skip(1)).Concat(new[] { "focus off", "tap Cell1", "tap Cell0", "wait 1", "focus on", "show Field",
+		string output = game.Run(start.Take(1), "show MainMenu/Continue", start.Skip(1), "focus off", "tap Cell1", "tap Cell0", "wait 1", "focus on", "show Field",
 			"tap Cell1", "tap Cell0", "wait 3", "show Field", "show GameOverPanel", "pause on", "pause off", "tap GameOverMenuButton", "wait 2",
-			"show MainMenu/Continue", "tap Play", "wait 1", "show Earth/Stage1", "quit" }).ToArray());
+			"show MainMenu/Continue", "tap Play", "wait 1", "show Earth/Stage1", "quit");
 		List<string> boards = Boards(output);
 		Assert.StartsWith("1:2 2:1 3:2 ", boards[0]);
 		Assert.StartsWith("0:2 2:1 3:2 ", boards[1]);
 		Assert.Contains("Game Over !!!", output);
 		Assert.Contains("GameOverText \"Game over\"", output);
 		Assert.Contains("Continue [Continue] (not interactable)", output);
-		Assert.Contains("Continue [Continue]\n  Text", output.Substring(output.IndexOf("Application on pause - True", StringComparison.Ordinal)));
+		Assert.Contains("Continue [Continue]\n  Text", After(output, "Application on pause - True"));
 		Assert.Contains("Stage1 [Stage1]\n  Text \"500\"", output);
 	}
 }

@@ -8,9 +8,8 @@ public class MainMenuTests
 		string output = game.Run("show MainMenu", "quit");
 		Assert.Contains("Ad network started", output);
 		Assert.Contains("Continue [Continue] (not interactable)", output);
-		string prefs = File.ReadAllText(Path.Combine(game.DataDir, "PlayerPrefs.json"));
-		Assert.Contains("SoundJSON", prefs);
-		Assert.Contains("\\\"firstStart\\\":true", prefs);
+		Assert.Contains("SoundJSON", game.Prefs);
+		Assert.Contains("\\\"firstStart\\\":true", game.Prefs);
 	}
 
 	[Fact]
@@ -33,7 +32,7 @@ public class MainMenuTests
 		Assert.Contains("Invite [Invite]", output);
 		Assert.Contains("Play [Play]", output);
 		Assert.DoesNotContain("No such object", output);
-		string afterYes = output.Substring(output.IndexOf("Question \"", StringComparison.Ordinal));
+		string afterYes = GameRun.After(output, "Question \"");
 		Assert.DoesNotContain("MainMenu\n", afterYes);
 	}
 

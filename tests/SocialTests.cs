@@ -1,18 +1,13 @@
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using static GameRun;
 
 /// <summary>Jobs 12, 13 and 14: social sign-in, leaderboards, recommending and sharing.</summary>
 public class SocialTests
 {
 	static readonly string[] Options = { "wait 1", "tap Options", "wait 1" };
 	static readonly string[] LogInFacebook = { "wait 1", "tap Options", "wait 1", "tap SocialPanel/Facebook", "wait 2", "tap Pages/Options/Back", "wait 1" };
-	static readonly string[] ToStage = { "tap Play", "wait 1", "tap PopupFirst/Play", "wait 1", "tap Stage1", "wait 3" };
 	static readonly string[] Page = { "show RankCounter", "show First", "show Next", "show Row1", "show Row2" };
-
-	static string[] Join(params IEnumerable<string>[] parts)
-	{
-		return parts.SelectMany(p => p).ToArray();
-	}
 
 	/// <summary>Each part must follow the one before it in the output.</summary>
 	static void InOrder(string output, params string[] parts)
@@ -39,8 +34,6 @@ public class SocialTests
 	/// <summary>A device whose best score on Earth stage 1 is the given one.</summary>
 	static void SeedBestScore(GameRun game, int score)
 	{
-		string path = Path.Combine(game.DataDir, "PlayerPrefs.json");
-		JsonObject prefs = File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path)).AsObject() : new JsonObject();
 		JsonObject world = new JsonObject();
 		for (int w = 0; w < 3; w++)
 		{
@@ -49,8 +42,7 @@ public class SocialTests
 				["Unlocked"] = w == 0 && m == 0, ["maxScore"] = w == 0 && m == 0 ? score : 0
 			}).ToArray());
 		}
-		prefs["WorldJSON"] = world.ToJsonString();
-		File.WriteAllText(path, prefs.ToJsonString());
+		game.Save(world.ToJsonString(), key: "WorldJSON");
 	}
 
 	[Fact]
@@ -60,9 +52,9 @@ public class SocialTests
 		game.Env["GAME_FACEBOOK_USER"] = "Ann Lee";
 		game.Env["GAME_GOOGLE_USER"] = "ann";
 		game.Env["GAME_TWITTER_USER"] = "annlee";
-		string output = game.Run(Join(Options, new[] { "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 2",
+		string output = game.Run(Options, "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 2",
 			"show SocialPanel", "tap TwitterAccount", "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 1",
-			"show SocialPanel", "tap Pages/Options/Back", "wait 1" }, ToStage, new[] { "show SystemPopup/Panel/Message", "quit" }));
+			"show SocialPanel", "tap Pages/Options/Back", "wait 1", ToStage, "show SystemPopup/Panel/Message", "quit");
 		InOrder(output, "Facebook [Facebook]\n    Text \"Log out from Facebook\"\n    FacebookIcon [LoginFacebook]\n  FacebookName \"Ann Lee\"\n" +
 			"  Google [Google]\n    Text \"Log out from Google\"\n    GoogleIcon [LoginGoogle]\n  GoogleName \"ann\"\n" +
 			"  Twitter [Twitter]\n    Text \"Log out from Twitter\"\n    TwitterIcon [LoginTwitter]\n  TwitterName \"annlee\"\n",
@@ -81,11 +73,11 @@ public class SocialTests
 	public void SignIn_UnsetUsersAreRefused_OfflineSaysSo_AndTheLeaderboardSaysWhereToLogIn()
 	{
 		using GameRun game = new GameRun();
-		string output = game.Run(Join(Options, new[] { "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 5",
+		string output = game.Run(Options, "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 5",
 			"show SocialPanel", "net off", "tap Pages/Options/Back", "wait 1", "tap Options", "wait 5", "show SocialPanel", "net on",
-			"tap Pages/Options/Back", "wait 1" }, ToStage, new[] { "tap GameMenuButton", "wait 1", "tap PopupGameSettings/Leaderboard",
+			"tap Pages/Options/Back", "wait 1", ToStage, "tap GameMenuButton", "wait 1", "tap PopupGameSettings/Leaderboard",
 			"show SystemPopup/Panel", "tap SystemPopup/Panel/OK", "net off", "tap PopupGameSettings/Leaderboard", "show SystemPopup/Panel/Message",
-			"show LeaderboardPopup", "quit" }));
+			"show LeaderboardPopup", "quit");
 		InOrder(output, "Facebook login faild", "Login to tweeter error",
 			"Text \"Log in to Facebook\"\n    FacebookIcon [LogoutFacebook]\n  Google [Google]\n    Text \"Log in to Google\"\n    GoogleIcon [LogoutGoogle]\n" +
 			"  Twitter [Twitter]\n    Text \"Log in to Twitter\"\n    TwitterIcon [LogoutTwitter]\n  TwitterAccount",
@@ -114,14 +106,14 @@ public class SocialTests
 				player.Env["GAME_BACKEND_FILE"] = backend;
 				player.Env["GAME_FACEBOOK_USER"] = names[i];
 				SeedBestScore(player, 100 * (i + 1));
-				Assert.Contains("Complete register score", player.Run(Join(LogInFacebook, ToStage, new[] { "quit" })));
+				Assert.Contains("Complete register score", player.Run(LogInFacebook, ToStage, "quit"));
 			}
 			GameRun me = runs[0];
 			me.Env["GAME_FACEBOOK_FRIENDS"] = "Player 5,Player 9";
-			string output = me.Run(Join(new[] { "wait 5", "tap Play", "wait 1", "tap PopupFirst/Play", "wait 1", "tap Stage1", "wait 1",
-				"tap ChooseWorld/Panel/Leaderboard", "wait 1", "show YourRank" }, Page, new[] { "tap Previous" }, Page,
-				new[] { "tap Last" }, Page, new[] { "tap First" }, Page, new[] { "tap Next" }, Page, new[] { "tap Global" }, Page,
-				new[] { "tap Friends", "show YourRank", "show Row3" }, Page, new[] { "quit" }));
+			string output = me.Run("wait 5", "tap Play", "wait 1", "tap PopupFirst/Play", "wait 1", "tap Stage1", "wait 1",
+				"tap ChooseWorld/Panel/Leaderboard", "wait 1", "show YourRank", Page, "tap Previous", Page,
+				"tap Last", Page, "tap First", Page, "tap Next", Page, "tap Global", Page,
+				"tap Friends", "show YourRank", "show Row3", Page, "quit");
 			InOrder(output, "YourRank\n  Rank \"12\"\n  Avatar\n  Name \"Player 1\"\n  Score \"100\"",
 				Counter("2/2", true, false), Row(1, 11, "Player 2", 200), Row(2, 12, "Player 1", 100),
 				Counter("1/2", false, true), Row(1, 1, "Player 12 of the Big Eco", 1200), Row(2, 2, "Player 11 of the Eco Club", 1100),
@@ -147,10 +139,10 @@ public class SocialTests
 	public void Recommend_EachNetworkPaysOnce_TogglesTick_RecommendationAtTheNextField()
 	{
 		using GameRun game = new GameRun();
-		string output = game.Run(Join(new[] { "wait 1", "tap Recommend", "wait 1", "tap ShareFacebook", "wait 3", "tap ShareFacebook", "wait 3",
+		string output = game.Run("wait 1", "tap Recommend", "wait 1", "tap ShareFacebook", "wait 3", "tap ShareFacebook", "wait 3",
 			"tap ShareTwitter", "wait 3", "tap ShareGoogle", "wait 3", "show Pages/Recomended", "tap Pages/Recomended/Back", "wait 1",
-			"show Pages/MainMenu/CoinBalance" }, ToStage, new[] { "show SystemPopup/Panel/Message", "quit" }));
-		Assert.Equal(4, output.Split("Share sheet: ").Length - 1);
+			"show Pages/MainMenu/CoinBalance", ToStage, "show SystemPopup/Panel/Message", "quit");
+		Assert.Equal(4, Count(output, "Share sheet: "));
 		InOrder(output, "Share sheet: Facebook", "Added 500 Coins for recommended  Facebook. Your balance: 500", "Facebook is already recommended",
 			"Share sheet: Twitter", "balance: 1000", "Share sheet: Share", "balance: 1500",
 			"FacebookDone (on) (not interactable)\n  GoogleDone (on) (not interactable)\n  TwitterDone (on) (not interactable)",
@@ -167,8 +159,8 @@ public class SocialTests
 		using GameRun game = new GameRun();
 		game.Env["GAME_FACEBOOK_USER"] = "Ann Lee";
 		game.Env["GAME_FACEBOOK_FRIENDS"] = "Bob Ray";
-		string output = game.Run(Join(LogInFacebook, new[] { "tap Recommend", "wait 1", "tap Tweet", "tap TweetScreenshot", "tap Invite",
-			"tap SendGift", "quit" }));
+		string output = game.Run(LogInFacebook, "tap Recommend", "wait 1", "tap Tweet", "tap TweetScreenshot", "tap Invite",
+			"tap SendGift", "quit");
 		InOrder(output, "Tweet: Play EcoBalane", "Result onTweetCompleet= DONE", "Tweet: Play EcoBalane", "Result=DONE",
 			"Facebook invite: https://fb.me/", "Facebook request ");
 		string id = Regex.Match(output, "Facebook request (\\S+): \"Surprise Gift\" to Bob Ray").Groups[1].Value;
@@ -176,8 +168,8 @@ public class SocialTests
 		// The friend clears the gift on this device once; a second clear fails.
 		game.Env["GAME_FACEBOOK_USER"] = "Bob Ray";
 		game.Env.Remove("GAME_FACEBOOK_FRIENDS");
-		output = game.Run(Join(LogInFacebook, new[] { "tap Recommend", "wait 1", "tap Gifts", "tap Pages/Recomended/Back", "wait 1",
-			"tap Options", "wait 1", "type GiftId " + id, "tap ClearGift", "tap ClearGift", "quit" }));
+		output = game.Run(LogInFacebook, "tap Recommend", "wait 1", "tap Gifts", "tap Pages/Recomended/Back", "wait 1",
+			"tap Options", "wait 1", "type GiftId " + id, "tap ClearGift", "tap ClearGift", "quit");
 		InOrder(output, "Gift request " + id + " clear success", "Gift request " + id + " clear failed");
 	}
 }
