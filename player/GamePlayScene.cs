@@ -421,11 +421,7 @@ static class GamePlayScene
 		Kit.Set(menu, "toggleSound", Kit.Toggle("ToggleSound", settings, on => menu.ToggleSound(), true));
 		Kit.Set(menu, "toggleVibro", Kit.Toggle("ToggleVibro", settings, on => menu.ToggleVibro(), true));
 		Kit.Set(menu, "toggleGQuality", Kit.Toggle("ToggleGQuality", settings, on => menu.ToggleGQuality(), true));
-		GameObject social = Kit.Make("SocialPanel", settings);
-		SocialLoginsLogout logins = Kit.Add<SocialLoginsLogout>(social, "PageType", PageType.GamePlay);
-		Social(logins, "Facebook", logins.LoginLogoutFacebook);
-		Social(logins, "Google", logins.LoginLogoutGoogle);
-		Social(logins, "Twitter", logins.LoginLogoutTwitter);
+		MainMenuScene.SocialPanel(settings, PageType.GamePlay);
 		Kit.Button("CloseSettings", settings, hide, "Close");
 		menu.PopupSettings = settings;
 
@@ -462,14 +458,6 @@ static class GamePlayScene
 		Kit.Button("CongratulationOk", congratulation, hide, "OK");
 		menu.PopupCongratulation = congratulation;
 		return menu;
-	}
-
-	static void Social(SocialLoginsLogout logins, string net, UnityAction handler)
-	{
-		Button b = Kit.Button(net, logins.gameObject, handler, string.Empty);
-		Kit.Set(logins, net + "LoginText", MainMenuScene.Label(b));
-		Kit.Set(logins, net + "LoginImage", Kit.Image(net + "Icon", b.gameObject));
-		Kit.Set(logins, net + "UserName", Kit.Text(net + "Name", logins.gameObject));
 	}
 
 	static void BuildGameOver(GameObject ui)

@@ -316,16 +316,23 @@ static class MainMenuScene
 		Kit.Set(page, "toggleVibro", Kit.Toggle("ToggleVibro", go, on => page.ToggleVibro(), true));
 		Kit.Set(page, "toggleGQuality", Kit.Toggle("ToggleGQuality", go, on => page.ToggleGQuality(), true));
 
-		GameObject social = Kit.Make("SocialPanel", go);
-		SocialLoginsLogout logins = Kit.Add<SocialLoginsLogout>(social, "PageType", PageType.MainLobby);
-		Social(logins, "Facebook", logins.LoginLogoutFacebook);
-		Social(logins, "Google", logins.LoginLogoutGoogle);
-		Social(logins, "Twitter", logins.LoginLogoutTwitter);
+		GameObject social = SocialPanel(go, PageType.MainLobby);
 		Kit.Button("TwitterAccount", social, () => TwitterController.Instance.GetAccountDetail(), "Twitter account");
 		// A received gift is cleared by its request id (printed when it was sent).
 		InputField gift = Kit.Make("GiftId", social).AddComponent<InputField>();
 		Kit.Button("ClearGift", social, () => FacebookController.Instance.ClearGift(gift.text), "Clear gift");
 		Back(page);
+	}
+
+	/// <summary>The social panel, with a login/logout button, icon and user name per network.</summary>
+	internal static GameObject SocialPanel(GameObject parent, PageType type)
+	{
+		GameObject social = Kit.Make("SocialPanel", parent);
+		SocialLoginsLogout logins = Kit.Add<SocialLoginsLogout>(social, "PageType", type);
+		Social(logins, "Facebook", logins.LoginLogoutFacebook);
+		Social(logins, "Google", logins.LoginLogoutGoogle);
+		Social(logins, "Twitter", logins.LoginLogoutTwitter);
+		return social;
 	}
 
 	static void Social(SocialLoginsLogout logins, string net, UnityEngine.Events.UnityAction handler)
