@@ -409,7 +409,8 @@ static class GamePlayScene
 		Kit.Text("Title", game, "Menu");
 		Kit.Button("Resume", game, hide, "Resume");
 		Kit.Button("Settings", game, menu.ShowSettings, "Settings");
-		Kit.Button("Leaderboard", game, leaderboards.OpenLeaderboardsPopup, "Leaderboard");
+		// The menu closes as the board opens, so closing the board returns to play.
+		Kit.Button("Leaderboard", game, hide, "Leaderboard").onClick.AddListener(leaderboards.OpenLeaderboardsPopup);
 		Kit.Button("Restart", game, fieldData.ResetProgress, "Restart");
 		Kit.Button("ToMainMenu", game, menu.LoadMainMenu, "Main menu");
 		menu.PopupGameSettings = game;

@@ -20,10 +20,8 @@ static class MainMenuScene
 		Kit.Add<TwitterController>(Kit.Make("TwitterController"), "tweetTexture", Texture("TweetImage"));
 
 		GameObject canvas = Canvas("Canvas", "GameController");
-		control = Kit.Add<GamePlayControl>(canvas, "startPage", "MainMenu");
 		Coin coin = Kit.Add<Coin>(Kit.Make("Coin", canvas));
 		GameObject pages = Kit.Make("Pages", canvas);
-		Kit.Set(control, "pagesRoot", pages.transform);
 
 		UIPageChooseWorld chooseWorld = null;
 		LeaderboardsController leaderboards = null;
@@ -41,6 +39,9 @@ static class MainMenuScene
 		Kit.Text("Question", exit.gameObject, "Exit the game?");
 		Kit.Button("Yes", exit.gameObject, () => GameManager.Instance.ExitGame(), "Yes");
 		Kit.Button("No", exit.gameObject, () => control.ShowPage("MainMenu"), "No");
+		// The controller comes after the pages, so ChooseWorld (built active) starts before it hides
+		// them: its Start restores the difficulty toggles that Continue reads.
+		control = Kit.Add<GamePlayControl>(Kit.Make("PageControl", canvas), "startPage", "MainMenu", "pagesRoot", pages.transform);
 		// The leaderboard draws over the pages.
 		leaderboards = BuildLeaderboards(canvas);
 	}
@@ -236,6 +237,7 @@ static class MainMenuScene
 	static UIPageChooseWorld BuildChooseWorld(GameObject pages, UnityEngine.Events.UnityAction openLeaderboard, Coin coin, out Text coins)
 	{
 		UIPageChooseWorld page = Page<UIPageChooseWorld>(pages, "ChooseWorld");
+		page.gameObject.SetActive(true);
 		GameObject go = page.gameObject;
 		coins = Kit.Text("CoinBalance", go, "0");
 		Kit.Button("AddCoins", go, coin.ChargeCions, "+");
@@ -318,9 +320,6 @@ static class MainMenuScene
 
 		GameObject social = SocialPanel(go, PageType.MainLobby);
 		Kit.Button("TwitterAccount", social, () => TwitterController.Instance.GetAccountDetail(), "Twitter account");
-		// A received gift is cleared by its request id (printed when it was sent).
-		InputField gift = Kit.Make("GiftId", social).AddComponent<InputField>();
-		Kit.Button("ClearGift", social, () => FacebookController.Instance.ClearGift(gift.text), "Clear gift");
 		Back(page);
 	}
 
@@ -410,7 +409,7 @@ static class MainMenuScene
 		Kit.Button("ShareGoogle", go, rc.RecomendGoogle, "Google+");
 		Kit.Button("ShareTwitter", go, rc.RecomendTwitter, "Twitter");
 		Kit.Button("Invite", go, () => FacebookController.Instance.Invite(), "Invite friends");
-		Kit.Button("SendGift", go, () => FacebookController.Instance.SendGift(FacebookController.Instance.Friends.ConvertAll(f => f.FacebookID)), "Send a gift");
+		Kit.Button("SendGift", go, () => FacebookController.Instance.SendGift(FacebookController.Instance.Friends?.ConvertAll(f => f.FacebookID)), "Send a gift");
 		Kit.Button("Gifts", go, () => FacebookController.Instance.GetGifts(), "Gifts");
 		Kit.Button("Tweet", go, () => TwitterController.Instance.TweetWithImage(), "Tweet");
 		Kit.Button("TweetScreenshot", go, () => TwitterController.Instance.TweetWithScreenshot(), "Tweet a screenshot");

@@ -24,10 +24,7 @@ static class Program
 		{
 			Run(line.Trim());
 		}
-		if (!ConsoleEngine.QuitRequested)
-		{
-			ConsoleEngine.Quit();
-		}
+		ConsoleEngine.Quit();
 	}
 
 	static void Run(string line)
@@ -79,7 +76,6 @@ static class Program
 				ConsoleEngine.SetPause(arg == "on");
 				break;
 			case "quit":
-				ConsoleEngine.Quit();
 				ConsoleEngine.QuitRequested = true;
 				break;
 			default:

@@ -155,6 +155,7 @@ public class Disaster : MonoBehaviour
 
     private void Tornado()
     {
+        Field.Instance.activeDisaster = true;
         SFX.Tornado();
         List<Cell> empty = Field.Instance.GetEmptyCells();
         List<Cell> targets = new List<Cell>();
@@ -165,7 +166,11 @@ public class Disaster : MonoBehaviour
             c.MoveTo(to);
             targets.Add(to);
         }
-        Landed(targets, () => SFX.StopTornado());
+        Landed(targets, () =>
+        {
+            SFX.StopTornado();
+            Field.Instance.activeDisaster = false;
+        });
     }
 
     private void Earthquake()

@@ -353,10 +353,10 @@ public class FacebookController : MonoBehaviour
     {
         FB.API(requestQuery, HttpMethod.GET, result =>
         {
+            List<string> finalIds = new List<string>();
             if (string.IsNullOrEmpty(result.Error) && !string.IsNullOrEmpty(result.RawResult))
             {
                 List<object> requestIds;
-                List<string> finalIds = new List<string>();
 
                 if (Utilities.TryGetValue(result.ResultDictionary, "data", out requestIds))
                 {
@@ -372,7 +372,7 @@ public class FacebookController : MonoBehaviour
                     }
                 }
             }
-            ProcessPendingGifts();
+            ProcessPendingGifts(finalIds);
         });
     }
 
@@ -395,8 +395,12 @@ public class FacebookController : MonoBehaviour
         });
     }
 
-    void ProcessPendingGifts()
+    void ProcessPendingGifts(List<string> ids)
     {
+        foreach (string id in ids)
+        {
+            ClearGift(id);
+        }
     }
 
     public void Invite()

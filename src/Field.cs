@@ -837,10 +837,10 @@ public class Field : MonoBehaviour
                     if (merger.Count > 4 && clm.number == 5)
                     {
                         Debug.Log("Master Breeder!!!!!");
-                        Disaster.Instance.InvokeWithDelay(wait_05, delegate { Achievements.RegisterAchievement("MasterBreeder"); });
+                        Disaster.Instance.InvokeWithDelay(wait_05, delegate { Achievements.ActionOnCloseAchievement = delegate { activeGame = true; }; Achievements.RegisterAchievement("MasterBreeder"); });
                         yield return wait_1;
-                        // For a big merge of 5s, the level-up waits until activeGame is set true
-                        // again by the other moves.
+                        // For a big merge of 5s, the level-up waits until the achievement window
+                        // closes and gives play back (at once when it was already earned).
                         while (!activeGame)
                         {
                             yield return null;
@@ -917,6 +917,7 @@ public class Field : MonoBehaviour
                 {
                     s.MoveSnakeLoop();
                 }
+                FieldData.Instance.Save();
             }
         }
     }
@@ -1606,9 +1607,9 @@ public class Field : MonoBehaviour
                 c.ClearCell(false);
             }
         }
+        GameOverPanel.Instance.videoViewed = true;
         FieldData.Instance.Save();
 
-        GameOverPanel.Instance.videoViewed = true;
         GameOverPanel.Instance.panel.SetActive(false);
     }
 

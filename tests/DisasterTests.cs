@@ -36,10 +36,13 @@ public class DisasterTests
 		using GameRun game = new GameRun();
 		int[] units = { 0, 1, 7, 2, 20, 3, 33, 7, 40, 4 };
 		SaveField(game, ",\"tornado\":1,\"earth\":3,\"meteorit\":4,\"ufo\":5,\"armagedon\":0", units);
-		string output = game.Run(Continue, "show Disasters", "show Alarms", Turn, "wait 3", "show Disasters", "show Alarms", "quit");
+		// Moves tried while the tornado's units fly are refused.
+		string output = game.Run(Continue, "show Disasters", "show Alarms", Turn, "wait 1.5", "tap Cell0", "tap Cell13", "tap Cell7", "tap Cell13",
+			"tap Cell20", "tap Cell13", "tap Cell33", "tap Cell13", "wait 1.5", "show Disasters", "show Alarms", "quit");
 		Assert.Contains("TornadoCounter \"1\"\n  EarthCounter \"3\"\n  MeteoritCounter \"4\"\n  UfoCounter \"5\"\n  ArmagedonCounter \"3\"\nNo such object: Alarms", output);
 		string strike = After(output, "Sound: Tornado\n");
 		Assert.Equal(3, Count(strike, "Sound: TornadoGet"));
+		Assert.DoesNotContain("Sound: targetClick", strike);
 		// No humans on the board yet, so the UFO's countdown waits.
 		Assert.Contains("TornadoCounter \"10\"\n  EarthCounter \"2\"\n  MeteoritCounter \"3\"\n  UfoCounter \"5\"\n  ArmagedonCounter \"2\"\nAlarms [ArmagedonAlarm]", strike);
 		Assert.Contains("Sound: alarmArmagedon", strike);
@@ -164,6 +167,12 @@ public class DisasterTests
 		Assert.Equal(1, (int)saved["currentRocketStart"]);
 		// A failed rocket leaves its cell burning for the renew countdown less one turn.
 		Assert.Equal(failed ? (-2, 4) : (0, 0), (List(saved, "cell")[14], List(saved, "rocketFail")[14]));
+
+		// Six humans make a boy scout too, once the Master Breeder window has closed, and play goes on.
+		SaveField(game, "", new[] { 15, 5, 19, 5, 20, 5, 21, 5, 26, 5, 0, 5, 40, 4 });
+		output = game.Run(Continue, "tap Cell0", "tap Cell14", "wait 12", "tap Cell40", "tap Cell41", "wait 2", "quit");
+		Assert.Contains("Sound: UpLevel", After(output, "Master Breeder!!!!!"));
+		Assert.Equal(4, List(game.Saved(), "cell")[41]);
 	}
 
 	[Fact]

@@ -76,15 +76,19 @@ public class FieldTests
 		string output = game.Run(Craft(game, 0, 0, "7:2 10:2 15:2 17:2 24:4 30:1 31:3 36:3 37:4", "1,2,1,2,1", 0,
 			"{\"path\":[14,21,27,26,25,19],\"segments\":[{\"cellID\":0,\"position\":4},{\"cellID\":0,\"position\":8},{\"cellID\":0,\"position\":12}]}"),
 			"show Field", "tap Cell7", "tap Cell0", "wait 0.5", "show FailMove", "wait 1", "tap Cell30", "tap Cell12", "wait 1", "tap Cell7",
-			"tap Cell16", "wait 3", "show Field", "show ScoreText", "tap Cell16", "tap Cell40", "wait 3", "show Field", "quit");
+			"tap Cell16", "wait 3", "show Field", "show ScoreText", "quit");
+		// The merge move saved the field with the snake one edge on: it resumes as it was.
+		Assert.Contains("\\\"step\\\":1", game.Prefs);
+		output += game.Run(Continue, "show Field", "tap Cell16", "tap Cell40", "wait 3", "show Field", "quit");
 		List<string> boards = Boards(output);
 		Assert.Equal("7:2 10:2 15:2 17:2 24:4 30:1 31:3 36:3 37:4 / 1,2,1,2,1 |3", boards[0]);
 		Assert.Contains("FailMove\n  TextFailMove \"No way!\"", output);
 		Assert.Equal(2, Count(output, "Sound: wrongmove\nVibrate\n"));
 		Assert.Equal("16:3 24:4 30:1 31:3 36:3 37:4 / 1,2,1,2,1 |3", boards[1]);
 		Assert.Contains("ScoreText \"64\"", output);
-		Assert.Matches(@"^(\d+:\d+ ){11}/ \d+(,\d+){4} \|3$", boards[2]);
-		Assert.Contains(" 40:3 ", boards[2]);
+		Assert.Equal(boards[1], boards[2]);
+		Assert.Matches(@"^(\d+:\d+ ){11}/ \d+(,\d+){4} \|3$", boards[3]);
+		Assert.Contains(" 40:3 ", boards[3]);
 		Assert.Equal(2, Count(output, "Sound: snake"));
 		Assert.Contains("\\\"step\\\":2", game.Prefs);
 	}
@@ -147,7 +151,7 @@ public class FieldTests
 	public void GameMenu_SettingsToggle_MainMenuAndChangePlanet_ContinueResumesBoardSnakeAndQueue_AlsoAfterARestart()
 	{
 		using GameRun game = new GameRun();
-		string output = game.Run(Craft(game, 0, 0, "7:2 30:3", "1,2,3,1,2", 0,
+		string output = game.Run(Craft(game, 0, 0, "7:2 30:3", "1,2,3,1,2", 1,
 			"{\"path\":[14,21,27,26,25,19],\"segments\":[{\"cellID\":19,\"position\":4},{\"cellID\":14,\"position\":8}]}"),
 			"tap Cell7", "tap Cell0", "wait 3", "show Field", "tap GameMenuButton", "show PopupGameSettings", "tap Settings", "wait 1", "tap ToggleSound",
 			"tap ToggleVibro", "show PopupSettings", "tap CloseSettings", "wait 1",
@@ -161,6 +165,7 @@ public class FieldTests
 		Assert.Contains("PopupExit\n  Question \"Leave for the main menu?\"", output);
 		Assert.DoesNotContain("No such object", output);
 		Assert.Contains("\\\"step\\\":1", game.Prefs);
+		Assert.DoesNotContain("Difficulty0World0Map0", game.Prefs);
 
 		output = game.Run("wait 1", "tap MainMenu/Continue", "wait 3", "show Field", "quit");
 		Assert.Equal(boards[0], Assert.Single(Boards(output)));

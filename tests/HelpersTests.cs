@@ -59,12 +59,12 @@ public class HelpersTests
 		using GameRun game = new GameRun();
 		game.Run("wait 1", ToStage, "quit");
 		game.Save(cells: Full);
-		string output = game.Run(Continue, "show GameOver", "tap VideoButton", "wait 1", "show GameOver", "show Field",
-			"tap MagicButton", "key escape", "wait 1", "quit");
+		string output = game.Run(Continue, "show GameOver", "tap VideoButton", "wait 1", "show GameOver", "show Field", "quit");
 		Assert.Contains("VideoButton [VideoButton]", output);
 		Assert.Contains("Rewarded video played", output);
 		Assert.Contains("GameOver\nField\n", output);
-		Assert.Equal(10, Count(Between(output, "\nField\n", "OpenMagic"), "Image [Unit0]"));
+		Assert.Equal(10, Count(After(output, "\nField\n"), "Image [Unit0]"));
+		Assert.True((bool)game.Saved()["videoViewed"]);
 
 		// Play goes on: a unit moves into a cell the video freed.
 		int[] cells = List(game.Saved(), "cell");

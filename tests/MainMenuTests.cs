@@ -16,11 +16,14 @@ public class MainMenuTests
 	public void Pages_OpenFromTheMenu_AndTheBackKeyReturns_ThenExitQuits()
 	{
 		using GameRun game = new GameRun();
-		string output = game.Run("wait 1", "tap Play", "show PopupFirst", "tap PopupFirst/Tutorial", "wait 1", "show Pages/Tutorial",
+		game.Env["GAME_TWITTER_USER"] = "annlee";
+		string output = game.Run("wait 1", "tap Options", "wait 1", "tap SocialPanel/Twitter", "wait 2", "tap Pages/Options/Back", "wait 1",
+			"tap Play", "show PopupFirst", "tap PopupFirst/Tutorial", "wait 1", "show Pages/Tutorial",
 			"tap PlayTutorial", "wait 1", "show Earth", "key escape", "wait 1",
 			"tap About", "wait 1", "tap WWW", "tap Mail", "key escape", "wait 1",
 			"tap Achievements", "wait 1", "show Pages/Achievements/TestAchievement", "key escape", "wait 1",
 			"tap Recommend", "wait 1", "show Pages/Recomended/Invite", "key escape", "wait 1",
+			"tap Options", "wait 1", "tap SocialPanel/Twitter", "wait 1", "key escape", "wait 1",
 			"show Pages/MainMenu/Play", "key escape", "wait 1", "show PopupExit/Question", "tap PopupExit/Yes", "show MainMenu");
 		Assert.Contains("PopupFirst\n", output);
 		Assert.Contains("PlayTutorial [PlayTutorial]", output);
@@ -34,6 +37,8 @@ public class MainMenuTests
 		Assert.DoesNotContain("No such object", output);
 		string afterYes = GameRun.After(output, "Question \"");
 		Assert.DoesNotContain("MainMenu\n", afterYes);
+		// Yes quits as `quit` does: the logout's cleared name was saved.
+		Assert.Contains("\"TwitterUserName\":\"\"", game.Prefs.Replace(" ", ""));
 	}
 
 	[Fact]

@@ -76,7 +76,7 @@ public class SocialTests
 		string output = game.Run(Options, "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 5",
 			"show SocialPanel", "net off", "tap Pages/Options/Back", "wait 1", "tap Options", "wait 5", "show SocialPanel", "net on",
 			"tap Pages/Options/Back", "wait 1", ToStage, "tap GameMenuButton", "wait 1", "tap PopupGameSettings/Leaderboard",
-			"show SystemPopup/Panel", "tap SystemPopup/Panel/OK", "net off", "tap PopupGameSettings/Leaderboard", "show SystemPopup/Panel/Message",
+			"show SystemPopup/Panel", "tap SystemPopup/Panel/OK", "net off", "tap GameMenuButton", "tap PopupGameSettings/Leaderboard", "show SystemPopup/Panel/Message",
 			"show LeaderboardPopup", "quit");
 		InOrder(output, "Facebook login faild", "Login to tweeter error",
 			"Text \"Log in to Facebook\"\n    FacebookIcon [LogoutFacebook]\n  Google [Google]\n    Text \"Log in to Google\"\n    GoogleIcon [LogoutGoogle]\n" +
@@ -125,8 +125,9 @@ public class SocialTests
 			// In play the best score goes to the backend before the board opens.
 			SeedBestScore(me, 5000);
 			output = me.Run("wait 5", "tap Continue", "wait 3", "tap GameMenuButton", "wait 1", "tap PopupGameSettings/Leaderboard", "wait 2",
-				"show RankCounter", "show Row1", "quit");
-			InOrder(output, "RankCounter \"1/2\"", Row(1, 1, "Player 1", 5000));
+				"show RankCounter", "show Row1", "show PopupGameSettings", "tap CloseLeaderboard", "tap GameMenuButton", "show PopupGameSettings/Title", "quit");
+			// The menu closed as the board opened; closing the board gave play back.
+			InOrder(output, "RankCounter \"1/2\"", Row(1, 1, "Player 1", 5000), "No such object: PopupGameSettings", "Title \"Menu\"");
 		}
 		finally
 		{
@@ -159,17 +160,17 @@ public class SocialTests
 		using GameRun game = new GameRun();
 		game.Env["GAME_FACEBOOK_USER"] = "Ann Lee";
 		game.Env["GAME_FACEBOOK_FRIENDS"] = "Bob Ray";
-		string output = game.Run(LogInFacebook, "tap Recommend", "wait 1", "tap Tweet", "tap TweetScreenshot", "tap Invite",
+		string output = game.Run("wait 1", "tap Recommend", "tap SendGift", "wait 1", "tap Back", LogInFacebook, "tap Recommend", "wait 1", "tap Tweet", "tap TweetScreenshot", "tap Invite",
 			"tap SendGift", "quit");
 		InOrder(output, "Tweet: Play EcoBalane", "Result onTweetCompleet= DONE", "Tweet: Play EcoBalane", "Result=DONE",
 			"Facebook invite: https://fb.me/", "Facebook request ");
 		string id = Regex.Match(output, "Facebook request (\\S+): \"Surprise Gift\" to Bob Ray").Groups[1].Value;
 		Assert.NotEqual("", id);
-		// The friend clears the gift on this device once; a second clear fails.
+		Assert.DoesNotContain("Exception", output);
+		// The friend takes the gift once.
 		game.Env["GAME_FACEBOOK_USER"] = "Bob Ray";
 		game.Env.Remove("GAME_FACEBOOK_FRIENDS");
-		output = game.Run(LogInFacebook, "tap Recommend", "wait 1", "tap Gifts", "tap Pages/Recomended/Back", "wait 1",
-			"tap Options", "wait 1", "type GiftId " + id, "tap ClearGift", "tap ClearGift", "quit");
-		InOrder(output, "Gift request " + id + " clear success", "Gift request " + id + " clear failed");
+		output = game.Run(LogInFacebook, "tap Recommend", "wait 1", "tap Gifts", "tap Gifts", "quit");
+		Assert.Equal(1, Count(output, "Gift request " + id + " clear success"));
 	}
 }
