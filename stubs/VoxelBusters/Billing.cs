@@ -1,5 +1,5 @@
 // Stands in for CPNP billing. Prices are not looked up anywhere: a product's LocalizedPrice is "$" + (0.99 + its index in the requested array), e.g. $0.99, $1.99, $2.99.
-// Purchases answer unpaid (FAILED, "Payment not completed") unless a test called Billing.SetPaidForTests(true).
+// Purchases always answer unpaid (FAILED, "Payment not completed").
 using System.Globalization;
 using UnityEngine;
 
@@ -37,11 +37,6 @@ namespace VoxelBusters.NativePlugins
         public static event RequestForBillingProductsCompletion DidFinishProductsRequest;
         public static event BuyProductCompletion DidFinishProductPurchase;
 
-        static bool paid;
-
-        /// <summary>Host member for tests: makes later purchases paid.</summary>
-        public static void SetPaidForTests(bool isPaid) { paid = isPaid; }
-
         public void RequestForBillingProducts(BillingProduct[] products)
         {
             for (int i = 0; i < products.Length; i++)
@@ -52,8 +47,8 @@ namespace VoxelBusters.NativePlugins
         public void BuyProduct(BillingProduct product)
         {
             var transaction = new BillingTransaction { ProductIdentifier = product.ProductIdentifier };
-            transaction.TransactionState = paid ? eBillingTransactionState.PURCHASED : eBillingTransactionState.FAILED;
-            transaction.Error = paid ? null : "Payment not completed";
+            transaction.TransactionState = eBillingTransactionState.FAILED;
+            transaction.Error = "Payment not completed";
             if (DidFinishProductPurchase != null) DidFinishProductPurchase(transaction);
         }
     }
