@@ -7,7 +7,6 @@ namespace UnityEngine
 	public struct AnimatorStateInfo
 	{
 		public float length { get; internal set; }
-		public float normalizedTime { get; internal set; }
 	}
 
 	public class Animator : Behaviour
@@ -15,26 +14,21 @@ namespace UnityEngine
 		internal class AnimEvent { public string state; public float time; public Action action; }
 		Dictionary<string, float> lengths = new Dictionary<string, float>();
 		List<AnimEvent> events = new List<AnimEvent>();
-		Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		HashSet<string> triggers = new HashSet<string>();
 		string current;
 		float stateTime;
 		bool fresh;
 
 		public void AddState(string name, float length) { lengths[name] = length; if (current == null) Play(name); }
 		public void AddEvent(string state, float time, Action action) { events.Add(new AnimEvent { state = state, time = time, action = action }); }
-		public string CurrentState { get { return current; } }
 		public bool isInitialized { get { return isActiveAndEnabled; } }
 
 		public void Play(string stateName) { current = stateName; stateTime = 0; fresh = true; }
-		public void SetTrigger(string name) { if (lengths.ContainsKey(name)) Play(name); else triggers.Add(name); }
-		public void ResetTrigger(string name) { triggers.Remove(name); }
-		public void SetBool(string name, bool value) { bools[name] = value; }
-		public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }
+		public void SetTrigger(string name) { if (lengths.ContainsKey(name)) Play(name); }
+		public void SetBool(string name, bool value) { }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			float len = current != null && lengths.TryGetValue(current, out float l) ? l : 0;
-			return new AnimatorStateInfo { length = len, normalizedTime = len > 0 ? stateTime / len : 1 };
+			return new AnimatorStateInfo { length = len };
 		}
 
 		internal void Tick(float dt)

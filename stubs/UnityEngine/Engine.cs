@@ -29,7 +29,6 @@ namespace UnityEngine
 
 		public static void Print(string line) { Console.Out.WriteLine(line); Console.Out.Flush(); }
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
-		internal static bool HasScene(string name) { return scenes.ContainsKey(name); }
 		public static void LoadFirstScene(string name) { Build(name); }
 
 		public static void MarkPrefab(GameObject go)
@@ -283,13 +282,12 @@ namespace UnityEngine
 		public static float time { get { return (float)timeAsDouble; } }
 		public static double timeAsDouble { get; internal set; }
 		public static float unscaledTime { get; internal set; }
-		public static float unscaledDeltaTime { get { return 1 / 60f; } }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; internal set; }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input
 	{
@@ -304,11 +302,7 @@ namespace UnityEngine
 		internal readonly float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get; internal set; } = true;
-		public float progress { get { return isDone ? 1 : 0; } }
-	}
+	public class AsyncOperation : YieldInstruction { }
 
 	public sealed class Coroutine : YieldInstruction
 	{
@@ -367,15 +361,11 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded { get { return name != null; } }
 	}
-
-	public enum LoadSceneMode { Single, Additive }
 
 	public static class SceneManager
 	{
 		public static Scene GetActiveScene() { return new Scene { name = ConsoleEngine.activeScene }; }
 		public static void LoadScene(string sceneName) { ConsoleEngine.LoadScene(sceneName); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { ConsoleEngine.LoadScene(sceneName); }
 	}
 }
