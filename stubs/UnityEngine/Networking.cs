@@ -62,22 +62,17 @@ namespace UnityEngine
 		}
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		readonly byte[] data;
 		public WWW(string url)
 		{
-			this.url = url;
 			Http.Send(url, "GET", null, null, out data, out string err);
 			error = err;
 		}
-		public string url { get; }
-		public bool isDone { get { return true; } }
 		public string error { get; }
-		public byte[] bytes { get { return data ?? new byte[0]; } }
 		public string text { get { return data == null ? "" : Encoding.UTF8.GetString(data); } }
 		public Texture2D texture { get { var t = new Texture2D(2, 2); if (data != null) t.LoadImage(data); return t; } }
-		public void Dispose() { }
 	}
 }
 
@@ -89,12 +84,11 @@ namespace UnityEngine.Networking
 	public class DownloadHandler
 	{
 		internal byte[] bytesData;
-		public byte[] data { get { return bytesData; } }
 		public string text { get { return bytesData == null ? "" : Encoding.UTF8.GetString(bytesData); } }
 	}
 	public sealed class DownloadHandlerBuffer : DownloadHandler { }
 
-	public class UnityWebRequest : IDisposable
+	public class UnityWebRequest
 	{
 		readonly Dictionary<string, string> headers = new Dictionary<string, string>();
 		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
@@ -103,21 +97,13 @@ namespace UnityEngine.Networking
 		public UploadHandler uploadHandler { get; set; }
 		public DownloadHandler downloadHandler { get; set; }
 		public long responseCode { get; private set; }
-		public string error { get; private set; }
-		public bool isDone { get; private set; }
-		public bool isNetworkError { get { return isDone && responseCode == 0; } }
-		public bool isHttpError { get { return responseCode >= 400; } }
 		public void SetRequestHeader(string name, string value) { headers[name] = value; }
 
 		public AsyncOperation Send()
 		{
-			responseCode = Http.Send(url, method, uploadHandler?.data, headers, out byte[] body, out string err);
-			error = err;
+			responseCode = Http.Send(url, method, uploadHandler?.data, headers, out byte[] body, out _);
 			if (downloadHandler != null) downloadHandler.bytesData = body;
-			isDone = true;
 			return new AsyncOperation();
 		}
-		public AsyncOperation SendWebRequest() { return Send(); }
-		public void Dispose() { }
 	}
 }
