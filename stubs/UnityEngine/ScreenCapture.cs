@@ -1,5 +1,4 @@
 // Stands in for UnityEngine's ScreenCapture: nothing is drawn, so a 1x1 placeholder PNG is written under persistentDataPath.
-using System;
 using System.IO;
 
 namespace UnityEngine
@@ -9,7 +8,7 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string filename)
 		{
 			string path = Path.Combine(Application.persistentDataPath, filename);
-			File.WriteAllBytes(path, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg=="));
+			File.WriteAllBytes(path, new Texture2D(1, 1).EncodeToPNG());
 			ConsoleEngine.Print("Screenshot: " + path);
 		}
 	}
