@@ -5,20 +5,16 @@ using UnityEngine;
 
 namespace VoxelBusters.NativePlugins
 {
-    public enum eBillingTransactionState { PURCHASED, FAILED, RESTORED, REFUNDED }
+    public enum eBillingTransactionState { PURCHASED, FAILED }
 
     public class BillingProduct
     {
-        public string Name { get; set; }
         public string ProductIdentifier { get; set; }
-        public bool IsConsumable { get; set; }
         public string LocalizedPrice { get; set; }
 
         public BillingProduct(string name, string productIdentifier, bool isConsumable)
         {
-            Name = name;
             ProductIdentifier = productIdentifier;
-            IsConsumable = isConsumable;
         }
     }
 

@@ -5,7 +5,7 @@ namespace VoxelBusters.NativePlugins
 {
     public enum eShareResult { CLOSED }
 
-    public enum eShareOptions { MESSAGE, MAIL, FB, TWITTER, WHATSAPP }
+    public enum eShareOptions { TWITTER, WHATSAPP }
 
     public interface IShareView
     {
@@ -18,11 +18,9 @@ namespace VoxelBusters.NativePlugins
         public abstract string Kind { get; }
         public string Text { get; set; }
         public string URL { get; set; }
-        public Texture2D Image { get; private set; }
-        public bool HasScreenShot { get; private set; }
 
-        public void AttachImage(Texture2D _texture) { Image = _texture; }
-        public void AttachScreenShot() { HasScreenShot = true; }
+        public void AttachImage(Texture2D _texture) { }
+        public void AttachScreenShot() { }
     }
 
     public class FBShareComposer : ShareComposer { public override string Kind { get { return "Facebook"; } } }
