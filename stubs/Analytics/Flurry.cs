@@ -18,11 +18,10 @@ namespace Analytics
     public sealed class Flurry : MonoSingleton<Flurry>, IAnalytics
     {
         bool sessionStarted;
-        string userId;
 
         public void StartSession(string apiKeyIOS, string apiKeyAndroid) { sessionStarted = true; }
 
-        public void LogUserID(string userID) { userId = userID; }
+        public void LogUserID(string userID) { }
 
         /// <summary>Events before StartSession are not recorded, as Flurry drops them.</summary>
         public EventRecordStatus LogEvent(string eventName, Dictionary<string, string> parameters)

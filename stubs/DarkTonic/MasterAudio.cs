@@ -1,5 +1,4 @@
-// Stands in for Dark Tonic Master Audio: prints the sounds and playlists that play; mixer and playlists mute as set; bus volumes are only recorded.
-using System.Collections.Generic;
+// Stands in for Dark Tonic Master Audio: prints the sounds and playlists that play; mixer and playlists mute as set.
 using UnityEngine;
 
 namespace DarkTonic.MasterAudio
@@ -14,7 +13,6 @@ namespace DarkTonic.MasterAudio
         static MasterAudio instance;
         static bool playlistsMuted;
         static string playlist;
-        static readonly Dictionary<string, float> busVolumes = new Dictionary<string, float>();
 
         /// <summary>Made on first use, as if the scene held the Master Audio object.</summary>
         public static MasterAudio Instance { get { return instance ?? (instance = new MasterAudio()); } }
@@ -46,9 +44,9 @@ namespace DarkTonic.MasterAudio
 
         public static void StopAllOfSound(string sType) { }
 
-        public static void FadeBusToVolume(string busName, float newVolume, float fadeTime) { busVolumes[busName] = newVolume; }
+        public static void FadeBusToVolume(string busName, float newVolume, float fadeTime) { }
 
-        public static void SetBusVolumeByName(string busName, float newVolume) { busVolumes[busName] = newVolume; }
+        public static void SetBusVolumeByName(string busName, float newVolume) { }
 
         public static void ChangePlaylistByName(string playlistName, bool playFirstClip)
         {
