@@ -14,9 +14,6 @@ public static class AppsFlyer
     public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
     {
         if (string.IsNullOrEmpty(devKey)) return;
-        string line = "Analytics: " + eventName;
-        if (eventValues != null)
-            foreach (var pair in eventValues) line += " " + pair.Key + "=" + pair.Value;
-        ConsoleEngine.Print(line + " (AppsFlyer)");
+        ConsoleEngine.Print(Analytics.AnalyticsLine.Of(eventName, eventValues) + " (AppsFlyer)");
     }
 }
