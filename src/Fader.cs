@@ -23,7 +23,7 @@ public class Fader : MonoBehaviour
             Instance = this;
             DontDestroyOnLoad(gameObject);
         }
-        else if (Instance != this)
+        else
         {
             Destroy(gameObject);
         }
@@ -39,12 +39,9 @@ public class Fader : MonoBehaviour
 
     private IEnumerator LoadSceneCoroutine(string scene, Action action)
     {
-        if (animator != null)
-        {
-            animator.Play("FadeIn");
-            yield return null;
-            yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length);
-        }
+        animator.Play("FadeIn");
+        yield return null;
+        yield return new WaitForSeconds(animator.GetCurrentAnimatorStateInfo(0).length);
         SceneManager.LoadScene(string.IsNullOrEmpty(scene) ? SceneManager.GetActiveScene().name : scene);
         yield return null;
         if (action != null) action();
@@ -52,9 +49,6 @@ public class Fader : MonoBehaviour
 
     public void SetAnimObjectMaterial(int world)
     {
-        if (overlay != null && world >= 0 && world < worldSprites.Count)
-        {
-            overlay.sprite = worldSprites[world];
-        }
+        overlay.sprite = worldSprites[world];
     }
 }

@@ -7,12 +7,9 @@ using UnityEngine;
 public class ScreenSlider : MonoBehaviour
 {
     [SerializeField] private List<GameObject> pages = new List<GameObject>();
-    public int CurrentPage { get; private set; }
 
     public void ButtonNumPressed(int index)
     {
-        if (index < 0 || index >= pages.Count) return;
-        CurrentPage = index;
         for (int i = 0; i < pages.Count; i++)
         {
             pages[i].SetActive(i == index);
