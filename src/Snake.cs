@@ -30,10 +30,9 @@ public class Snake
 
     public void CreateSnake()
     {
-        if (path.Count < 2) return;
         if (segments.Count == 0)
         {
-            for (int i = Math.Min(length, path.Count) - 1; i >= 0; i--) segments.Add(Segment(step - i));
+            for (int i = length - 1; i >= 0; i--) segments.Add(Segment(step - i));
         }
         fences.Clear();
         for (int i = 0; i < segments.Count; i++) fences.Add(MakeFence(segments[i], i == segments.Count - 1));
@@ -45,10 +44,8 @@ public class Snake
     /// </summary>
     public void MoveSnakeLoop()
     {
-        if (path.Count < 2 || segments.Count == 0) return;
         for (int i = 0; i < segments.Count; i++)
         {
-            if (i >= fences.Count) fences.Add(null);
             if (fences[i] != null) segments[i] = fences[i].GetJSON();
             else if (i > 0) fences[i] = MakeFence(segments[i], i == segments.Count - 1);
         }
@@ -85,7 +82,7 @@ public class Snake
     private static Fence MakeFence(FenceJSON json, bool head)
     {
         List<GameObject> prefabs = Field.Instance.fencePrefab;
-        GameObject go = UnityEngine.Object.Instantiate(prefabs[Math.Min(FieldData.Instance.gameJSON.world, prefabs.Count - 1)], Field.Instance.transform);
+        GameObject go = UnityEngine.Object.Instantiate(prefabs[FieldData.Instance.gameJSON.world], Field.Instance.transform);
         go.SetActive(true);
         Fence fence = go.GetComponent<Fence>();
         fence.Init(json.cellID, json.position, json.strength, head);

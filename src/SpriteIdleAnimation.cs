@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -38,7 +37,6 @@ public class SpriteIdleAnimation : MonoBehaviour
     {
         get
         {
-            if (allSAnimSprite == null) Fill();
             return allSAnimSprite;
         }
     }
@@ -64,11 +62,11 @@ public class SpriteIdleAnimation : MonoBehaviour
     }
 
     /// <summary>
-    /// Unit numbers 1..7 select their kind, anything else Undefined; the running animation stops.
+    /// Unit numbers 1..7 select their kind, 0 Undefined; the running animation stops.
     /// </summary>
     public void SetAnimType(int number)
     {
-        AnimType = Enum.IsDefined(typeof(AnimType), number) ? (AnimType)number : AnimType.Undefined;
+        AnimType = (AnimType)number;
         ClearAnimSprites();
     }
 
@@ -78,7 +76,7 @@ public class SpriteIdleAnimation : MonoBehaviour
     public void SetAnimSprites(int number)
     {
         List<Sprite> list;
-        if (!Enum.IsDefined(typeof(AnimType), number) || !AllSAnimSprite.TryGetValue((AnimType)number, out list) || list.Count == 0)
+        if (!AllSAnimSprite.TryGetValue((AnimType)number, out list) || list.Count == 0)
         {
             list = Still(number);
         }
@@ -100,7 +98,7 @@ public class SpriteIdleAnimation : MonoBehaviour
     private List<Sprite> Still(int number)
     {
         List<Sprite> cs = Field.Instance.cellSprite;
-        return number >= 0 && number < cs.Count ? new List<Sprite> { cs[number] } : null;
+        return new List<Sprite> { cs[number] };
     }
 
     private void Play(List<Sprite> list)
@@ -108,8 +106,8 @@ public class SpriteIdleAnimation : MonoBehaviour
         frames = list;
         frame = 0;
         timer = 0;
-        animImage.enabled = frames != null;
-        if (frames != null) animImage.sprite = frames[0];
+        animImage.enabled = true;
+        animImage.sprite = frames[0];
     }
 
     private void Update()
