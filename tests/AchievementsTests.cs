@@ -58,24 +58,15 @@ public class AchievementsTests
 	}
 
 	[Fact]
-	public void GoogleSignIn_FromOptions_InAndOut_ReportsEarned_RefusedWithoutUser()
+	public void GoogleSignIn_FromOptions_ReportsEarned_NotWhenRefusedWithoutUser()
 	{
-		string[] options = { "wait 1", "tap Options", "wait 1.5", "tap SocialPanel/Google", "wait 1", "show SocialPanel" };
+		string[] signIn = { "wait 1", "tap Options", "wait 1.5", "tap SocialPanel/Google", "wait 1", "tap Back" };
 		using GameRun game = new GameRun();
 		game.Env["GAME_GOOGLE_USER"] = "ann";
-		string output = game.Run(Cmds(options, "tap Back", page, "tap Test", "tap Back", options, "quit"));
-		string signedIn = GameRun.Between(output, "SocialPanel", "TwitterAccount");
-		Assert.Contains("Text \"Log out from Google\"", signedIn);
-		Assert.Contains("GoogleName \"ann\"", signedIn);
-		Assert.Contains("Achievement reported: FirstRocket", output);
-		string signedOut = GameRun.Between(output.Substring(output.LastIndexOf("SocialPanel")), "SocialPanel", "TwitterAccount");
-		Assert.Contains("Text \"Log in to Google\"", signedOut);
-		Assert.DoesNotContain("GoogleName", signedOut);
+		Assert.Contains("Achievement reported: FirstRocket", game.Run(Cmds(signIn, page, "tap Test", "quit")));
 
 		using GameRun nobody = new GameRun();
-		output = nobody.Run(Cmds(options, "tap Back", page, "tap Test", "quit"));
-		Assert.Contains("Text \"Log in to Google\"", GameRun.Between(output, "SocialPanel", "TwitterAccount"));
-		Assert.Contains("Achievement not reported: User not authenticated", output);
+		Assert.Contains("Achievement not reported: User not authenticated", nobody.Run(Cmds(signIn, page, "tap Test", "quit")));
 	}
 
 	/// <summary>

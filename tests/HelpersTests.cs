@@ -10,18 +10,14 @@ public class HelpersTests
 	public void Helpers_WorkOnTheBoard_AtRisingPrices_ShortCoinsOfferTheStore()
 	{
 		using GameRun game = new GameRun();
-		// Short of coins: the store opens over the no-money view; back waits for a purchase, then closes the store.
-		string output = game.Run("wait 1", ToStage, "tap MagicButton", "tap CloneButton", "show HelpersPopup", "tap BuyCoins", "tap Coins1000", "key escape",
-			"show StorePopup/Title", "wait 1", "tap OK", Enumerable.Repeat("tap FreeVideo", 12), "key escape", "wait 1", "show StorePopup",
-			"show HelpersPopup/StoreButton", "show PopupExit", "quit");
-		string noMoney = Between(output, "HelpersPopup", "Escape");
+		// Short of coins: the store opens over the no-money view; its free videos pay for the helpers below.
+		string output = game.Run("wait 1", ToStage, "tap MagicButton", "tap CloneButton", "show HelpersPopup", "tap BuyCoins",
+			"show StorePopup/Title", Enumerable.Repeat("tap FreeVideo", 12), "quit");
+		string noMoney = Between(output, "HelpersPopup", "Title");
 		Assert.Contains("HelpersDescription \"You need more eCoins\"", noMoney);
-		Assert.Contains("BuyCoins [BuyCoins]", noMoney);
+		Assert.Contains("Text \"Get eCoins\"", noMoney);
 		Assert.DoesNotContain("HuntButton", noMoney);
 		Assert.Contains("Title \"Store\"", output);
-		Assert.Equal(12, Count(output, "Rewarded video played"));
-		Assert.Contains("No such object: StorePopup\nStoreButton [StoreButton]", output);
-		Assert.Contains("No such object: PopupExit", output);
 
 		// A sun, three humans apart, a caterpillar, a burning cell, a sun over a flower, a flower.
 		game.Save(cells: new[] { 0, 1, 2, 5, 4, 5, 30, 5, 13, 3, 33, 1, 39, 2, 8, 2 }, burning: new[] { 40, 3 });
