@@ -182,7 +182,7 @@ public class DisasterTests
 		SaveField(game, ",\"currentRocketStart\":2", board, null, 2, 4);
 		output = game.Run(Continue, "tap Cell22", "tap Cell21", "wait 4.5", "show PopupExchangeTime", "wait 8", "show PopupCongratulation",
 			"tap CongratulationOk", "wait 1", "tap Cell40", "tap Cell39", "wait 4.5", "show PopupExchangeTime", "wait 8", "show CoinText", "quit");
-		Assert.Contains("PopupCongratulation\n  Congratulation", output);
+		Assert.Contains("Congratulation \"Every planet is saved! +2000 eCoins\"", output);
 		Assert.Equal(1, Count(output, "Sound: mapUnlocked"));
 		Assert.Contains("ExchangePercent \"3.8%\"", output);
 		int coins = Regex.Matches(output, "ExchangeScore \"(\\d+)\"").Sum(s => (int)Math.Round(int.Parse(s.Groups[1].Value) * 3.8f / 100f));

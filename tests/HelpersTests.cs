@@ -57,7 +57,7 @@ public class HelpersTests
 		game.Save(cells: Full);
 		string output = game.Run(Continue, "show GameOver", "tap VideoButton", "wait 1", "show GameOver", "show Field",
 			"tap MagicButton", "key escape", "wait 1", "quit");
-		Assert.Contains("VideoButton [VideoButton]", output);
+		Assert.Contains("Text \"Watch a video to free cells\"", output);
 		Assert.Contains("Rewarded video played", output);
 		Assert.Contains("GameOver\nField\n", output);
 		Assert.Equal(10, Count(Between(output, "\nField\n", "OpenMagic"), "Image [Unit0]"));
@@ -71,9 +71,9 @@ public class HelpersTests
 
 		game.Save(cells: Full);
 		output = game.Run(Continue, "show GameOverPanel", "tap TryAgainButton", "wait 3", "show GameOver", "quit");
-		Assert.Contains("TryAgainButton", output);
+		Assert.Contains("Text \"Try again\"", output);
 		Assert.DoesNotContain("VideoButton", output);
-		Assert.DoesNotContain("GameOverPanel", After(output, "TryAgainButton ["));
+		Assert.DoesNotContain("GameOverPanel", After(output, "Try again"));
 		Assert.InRange(List(game.Saved(), "cell").Count(c => c > 0), 1, 10);
 
 		game.Save("{\"fullScore\":321}", Full);

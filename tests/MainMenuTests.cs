@@ -22,15 +22,15 @@ public class MainMenuTests
 			"tap Achievements", "wait 1", "show Pages/Achievements/TestAchievement", "key escape", "wait 1",
 			"tap Recommend", "wait 1", "show Pages/Recomended/Invite", "key escape", "wait 1",
 			"show Pages/MainMenu/Play", "key escape", "wait 1", "show PopupExit/Question", "tap PopupExit/Yes", "show MainMenu");
-		Assert.Contains("PopupFirst\n", output);
-		Assert.Contains("PlayTutorial [PlayTutorial]", output);
+		Assert.Contains("Welcome \"First time here? The tutorial shows how to play.\"", output);
+		Assert.Contains("Rules \"Move a unit to a free cell.", output);
 		Assert.Contains("Stage1 [Stage1]\n    Text \"Unlocked\"", output);
 		Assert.Contains("Stage2 [Stage2] (not interactable)\n    Text \"Locked\"\n    LockLevel", output);
 		Assert.Contains("Open URL: https://game.example/", output);
 		Assert.Contains("Open URL: mailto:support@game.example", output);
-		Assert.Contains("TestAchievement\n", output);
-		Assert.Contains("Invite [Invite]", output);
-		Assert.Contains("Play [Play]", output);
+		Assert.Contains("Text \"Reset\"", output);
+		Assert.Contains("Text \"Invite friends\"", output);
+		Assert.Contains("Play [Play]\n  Text \"Play\"", output);
 		Assert.DoesNotContain("No such object", output);
 		string afterYes = GameRun.After(output, "Question \"");
 		Assert.DoesNotContain("MainMenu\n", afterYes);

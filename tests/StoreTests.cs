@@ -31,8 +31,8 @@ public class StoreTests
 		Assert.Contains("PanelAds [PanelAds]", output);
 		Assert.Contains("Ad banner hidden", GameRun.After(output, "PanelAds ["));
 		game.Save("{\"ads\":false}", key: "SoundJSON");
-		output = game.Run(GameRun.Continue, "show PanelAds", "show TopPanel", "quit");
-		Assert.Contains("TopPanel", output);
+		output = game.Run(GameRun.Continue, "show PanelAds", "show ScoreText", "quit");
+		Assert.Contains("ScoreText \"0\"", output);
 		Assert.DoesNotContain("Ad banner shown", output);
 		Assert.Contains("No such object: PanelAds", output);
 	}
