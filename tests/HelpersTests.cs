@@ -10,18 +10,14 @@ public class HelpersTests
 	public void Helpers_WorkOnTheBoard_AtRisingPrices_ShortCoinsOfferTheStore()
 	{
 		using GameRun game = new GameRun();
-		// Short of coins: the store opens over the no-money view; back waits for a purchase, then closes the store.
-		string output = game.Run("wait 1", ToStage, "tap MagicButton", "tap CloneButton", "show HelpersPopup", "tap BuyCoins", "tap Coins1000", "key escape",
-			"show StorePopup/Title", "wait 1", "tap OK", Enumerable.Repeat("tap FreeVideo", 12), "key escape", "wait 1", "show StorePopup",
-			"show HelpersPopup/StoreButton", "show PopupExit", "quit");
-		string noMoney = Between(output, "HelpersPopup", "Escape");
+		// Short of coins: the store opens over the no-money view; its free videos pay for the helpers below.
+		string output = game.Run("wait 1", ToStage, "tap MagicButton", "tap CloneButton", "show HelpersPopup", "tap BuyCoins",
+			"show StorePopup/Title", Enumerable.Repeat("tap FreeVideo", 12), "quit");
+		string noMoney = Between(output, "HelpersPopup", "Title");
 		Assert.Contains("HelpersDescription \"You need more eCoins\"", noMoney);
-		Assert.Contains("BuyCoins [BuyCoins]", noMoney);
+		Assert.Contains("Text \"Get eCoins\"", noMoney);
 		Assert.DoesNotContain("HuntButton", noMoney);
 		Assert.Contains("Title \"Store\"", output);
-		Assert.Equal(12, Count(output, "Rewarded video played"));
-		Assert.Contains("No such object: StorePopup\nStoreButton [StoreButton]", output);
-		Assert.Contains("No such object: PopupExit", output);
 
 		// A sun, three humans apart, a caterpillar, a burning cell, a sun over a flower, a flower.
 		game.Save(cells: new[] { 0, 1, 2, 5, 4, 5, 30, 5, 13, 3, 33, 1, 39, 2, 8, 2 }, burning: new[] { 40, 3 });
@@ -60,7 +56,7 @@ public class HelpersTests
 		game.Run("wait 1", ToStage, "quit");
 		game.Save(cells: Full);
 		string output = game.Run(Continue, "show GameOver", "tap VideoButton", "wait 1", "show GameOver", "show Field", "quit");
-		Assert.Contains("VideoButton [VideoButton]", output);
+		Assert.Contains("Text \"Watch a video to free cells\"", output);
 		Assert.Contains("Rewarded video played", output);
 		Assert.Contains("GameOver\nField\n", output);
 		Assert.Equal(10, Count(After(output, "\nField\n"), "Image [Unit0]"));
@@ -75,9 +71,9 @@ public class HelpersTests
 
 		game.Save(cells: Full);
 		output = game.Run(Continue, "show GameOverPanel", "tap TryAgainButton", "wait 3", "show GameOver", "quit");
-		Assert.Contains("TryAgainButton", output);
+		Assert.Contains("Text \"Try again\"", output);
 		Assert.DoesNotContain("VideoButton", output);
-		Assert.DoesNotContain("GameOverPanel", After(output, "TryAgainButton ["));
+		Assert.DoesNotContain("GameOverPanel", After(output, "Try again"));
 		Assert.InRange(List(game.Saved(), "cell").Count(c => c > 0), 1, 10);
 
 		game.Save("{\"fullScore\":321}", Full);

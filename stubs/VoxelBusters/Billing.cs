@@ -1,24 +1,20 @@
 // Stands in for CPNP billing. Prices are not looked up anywhere: a product's LocalizedPrice is "$" + (0.99 + its index in the requested array), e.g. $0.99, $1.99, $2.99.
-// Purchases answer unpaid (FAILED, "Payment not completed") unless a test called Billing.SetPaidForTests(true).
+// Purchases always answer unpaid (FAILED, "Payment not completed").
 using System.Globalization;
 using UnityEngine;
 
 namespace VoxelBusters.NativePlugins
 {
-    public enum eBillingTransactionState { PURCHASED, FAILED, RESTORED, REFUNDED }
+    public enum eBillingTransactionState { PURCHASED, FAILED }
 
     public class BillingProduct
     {
-        public string Name { get; set; }
         public string ProductIdentifier { get; set; }
-        public bool IsConsumable { get; set; }
         public string LocalizedPrice { get; set; }
 
         public BillingProduct(string name, string productIdentifier, bool isConsumable)
         {
-            Name = name;
             ProductIdentifier = productIdentifier;
-            IsConsumable = isConsumable;
         }
     }
 
@@ -37,11 +33,6 @@ namespace VoxelBusters.NativePlugins
         public static event RequestForBillingProductsCompletion DidFinishProductsRequest;
         public static event BuyProductCompletion DidFinishProductPurchase;
 
-        static bool paid;
-
-        /// <summary>Host member for tests: makes later purchases paid.</summary>
-        public static void SetPaidForTests(bool isPaid) { paid = isPaid; }
-
         public void RequestForBillingProducts(BillingProduct[] products)
         {
             for (int i = 0; i < products.Length; i++)
@@ -52,8 +43,8 @@ namespace VoxelBusters.NativePlugins
         public void BuyProduct(BillingProduct product)
         {
             var transaction = new BillingTransaction { ProductIdentifier = product.ProductIdentifier };
-            transaction.TransactionState = paid ? eBillingTransactionState.PURCHASED : eBillingTransactionState.FAILED;
-            transaction.Error = paid ? null : "Payment not completed";
+            transaction.TransactionState = eBillingTransactionState.FAILED;
+            transaction.Error = "Payment not completed";
             if (DidFinishProductPurchase != null) DidFinishProductPurchase(transaction);
         }
     }
