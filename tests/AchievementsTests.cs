@@ -3,16 +3,6 @@ public class AchievementsTests
 {
 	static readonly string[] page = { "wait 1", "tap Achievements", "wait 1" };
 
-	static string[] Cmds(params object[] parts)
-	{
-		return parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray();
-	}
-
-	static int Count(string output, string line)
-	{
-		return output.Split('\n').Count(l => l.TrimEnd() == line);
-	}
-
 	/// <summary>The nth `show Achievements/Scroll` of a run: each icon's title, with " done" when marked.</summary>
 	static List<string> Listed(string output, int nth = 0)
 	{
@@ -38,15 +28,15 @@ public class AchievementsTests
 	{
 		using GameRun game = new GameRun();
 		// Seven one-step achievements, then four of the five games Master Ecologist counts.
-		string first = game.Run(Cmds(page, Enumerable.Repeat("tap Test", 7).ToArray(), "show SystemPopup/Panel",
-			Enumerable.Repeat("tap Test", 4).ToArray(), "wait 3.5", "show SystemPopup/Panel", "quit"));
-		Assert.Equal(7, Count(first, "Sound: achievement"));
+		string first = game.Run(page, Enumerable.Repeat("tap Test", 7).ToArray(), "show SystemPopup/Panel",
+			Enumerable.Repeat("tap Test", 4).ToArray(), "wait 3.5", "show SystemPopup/Panel", "quit");
+		Assert.Equal(7, GameRun.Count(first, "Sound: achievement\n"));
 		Assert.Contains("Message \"Scholar Ecologist\"", first);
 		Assert.DoesNotContain("Master Ecologist", first);
 		Assert.Contains("No such object: SystemPopup/Panel", first);
 		Assert.Contains("Screenshot: " + Path.Combine(game.DataDir, "Achievements.png"), first);
 
-		string second = game.Run(Cmds(page, "show Achievements/Scroll", "tap Test", "show SystemPopup/Panel", "tap Reset", "tap Back", page, "show Achievements/Scroll", "quit"));
+		string second = game.Run(page, "show Achievements/Scroll", "tap Test", "show SystemPopup/Panel", "tap Reset", "tap Back", page, "show Achievements/Scroll", "quit");
 		List<string> kept = Listed(second);
 		Assert.Equal(15, kept.Count);
 		Assert.Equal(new[] { "First Rocket done", "Explorer done", "Master Explorer done" }, kept.Take(3));
@@ -63,10 +53,10 @@ public class AchievementsTests
 		string[] signIn = { "wait 1", "tap Options", "wait 1.5", "tap SocialPanel/Google", "wait 1", "tap Back" };
 		using GameRun game = new GameRun();
 		game.Env["GAME_GOOGLE_USER"] = "ann";
-		Assert.Contains("Achievement reported: FirstRocket", game.Run(Cmds(signIn, page, "tap Test", "quit")));
+		Assert.Contains("Achievement reported: FirstRocket", game.Run(signIn, page, "tap Test", "quit"));
 
 		using GameRun nobody = new GameRun();
-		Assert.Contains("Achievement not reported: User not authenticated", nobody.Run(Cmds(signIn, page, "tap Test", "quit")));
+		Assert.Contains("Achievement not reported: User not authenticated", nobody.Run(signIn, page, "tap Test", "quit"));
 	}
 
 	/// <summary>
@@ -82,14 +72,14 @@ public class AchievementsTests
 		game.Env["GAME_GOOGLE_USER"] = "ann";
 		game.Env["GAME_TWITTER_USER"] = "cy";
 		// 45 taps complete everything before Recommendation; the 46th completes it.
-		string first = game.Run(Cmds("wait 1", "tap Recommend", "wait 1", "tap ShareFacebook", "wait 2", "tap Back", "wait 1", "tap Options", "wait 1.5",
+		string first = game.Run("wait 1", "tap Recommend", "wait 1", "tap ShareFacebook", "wait 2", "tap Back", "wait 1", "tap Options", "wait 1.5",
 			"tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 3", "tap Back", page,
 			Enumerable.Repeat("tap Test", 46).ToArray(), "wait 4", "tap Back", "wait 1", "tap Play", "wait 1", "tap PopupFirst/Play", "wait 1",
-			"tap Stage1", "wait 5", "show SystemPopup/Panel", "quit"));
+			"tap Stage1", "wait 5", "show SystemPopup/Panel", "quit");
 		Assert.Contains("Message \"Party Animal\"", first);
 
-		string second = game.Run(Cmds(page, "tap Reset", "tap Back", "wait 1", "tap Continue", "wait 3", "show SystemPopup/Panel", "wait 2.1",
-			"show SystemPopup/Panel", "wait 2", "show SystemPopup/Panel", "tap GameMenuButton", "wait 1", "tap ToMainMenu", "wait 2", page, "show Achievements/Scroll", "quit"));
+		string second = game.Run(page, "tap Reset", "tap Back", "wait 1", "tap Continue", "wait 3", "show SystemPopup/Panel", "wait 2.1",
+			"show SystemPopup/Panel", "wait 2", "show SystemPopup/Panel", "tap GameMenuButton", "wait 1", "tap ToMainMenu", "wait 2", page, "show Achievements/Scroll", "quit");
 		string[] shown = second.Split("Panel [PopupBack]");
 		Assert.Equal(3, shown.Length);
 		Assert.Contains("Message \"Recommendation\"", shown[1]);

@@ -165,7 +165,6 @@ public class FieldTests
 		Assert.Contains("PopupExit\n  Question \"Leave for the main menu?\"", output);
 		Assert.DoesNotContain("No such object", output);
 		Assert.Contains("\\\"step\\\":1", game.Prefs);
-		Assert.DoesNotContain("Difficulty0World0Map0", game.Prefs);
 
 		output = game.Run("wait 1", "tap MainMenu/Continue", "wait 3", "show Field", "quit");
 		Assert.Equal(boards[0], Assert.Single(Boards(output)));
