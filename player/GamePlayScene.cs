@@ -403,9 +403,8 @@ static class GamePlayScene
 		PopupGameMenu menu = go.AddComponent<PopupGameMenu>();
 		UnityAction hide = menu.HidePopup;
 
-		// No Animator here: it hands over to the settings popup, and an animated close would, once
-		// its clip ends, also close the popup opened meanwhile.
 		GameObject game = Kit.Make("PopupGameSettings", go, false);
+		Popup(game);
 		Kit.Text("Title", game, "Menu");
 		Kit.Button("Resume", game, hide, "Resume");
 		Kit.Button("Settings", game, menu.ShowSettings, "Settings");

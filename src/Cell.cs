@@ -351,7 +351,7 @@ public class Cell : MonoBehaviour
 		mCell.SetActive(true);
 
 
-        ClearCell();
+        ClearCell(false, true);
 		yield return null;
 
         TrailRenderer[] trs = mCell.GetComponentsInChildren<TrailRenderer>();

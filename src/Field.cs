@@ -517,7 +517,7 @@ public class Field : MonoBehaviour
     private IEnumerator CheckReadyNextCellCoroutine()
     {
         // Берем 5 новых значений из nextCell
-        while (nextCell.Count != 5)
+        while (nextCell.Count != count)
         {
             yield return null;
         }
@@ -865,8 +865,12 @@ public class Field : MonoBehaviour
                     if (clm.number == 5){
                         CheckAlienHiHi(merger, clm);
                     }
-                    CheckGameOver();
-                    activeGame = true;
+                    // With birth, the new pieces give play back once they have landed.
+                    if (!birth)
+                    {
+                        CheckGameOver();
+                        activeGame = true;
+                    }
                 }
             }
             else
@@ -951,15 +955,14 @@ public class Field : MonoBehaviour
                     }
                 }
             }
+        }
 
-            if (s != null)
+        // Each collected cell is triggered once, after every merge cell has been looked at.
+        if (s != null)
+        {
+            foreach (Cell c in s)
             {
-                // This runs inside the outer loop, so already collected cells are triggered again
-                // on each later pass.
-                foreach (Cell c in s)
-                {
-                    c.AlienHiHi();
-                }
+                c.AlienHiHi();
             }
         }
     }

@@ -150,6 +150,8 @@ public class FieldData : MonoBehaviour
 
     public void ResetProgress()
     {
+        // A pending write would bring the deleted field back.
+        curTimer = 0;
         PlayerPrefs.DeleteKey( fieldName );
         PlayerPrefs.Save();
         // Deleting the field key first makes the reloaded scene start a fresh field.
@@ -169,6 +171,7 @@ public class FieldData : MonoBehaviour
 
     public void ClearCurrentField()
     {
+        curTimer = 0;
         PlayerPrefs.DeleteKey( fieldName );
         PlayerPrefs.Save();
     }

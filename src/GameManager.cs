@@ -531,7 +531,10 @@ public class GameManager : MonoBehaviour
                             {
                                 if (IAPController.Instance.StorePopup.gameObject.activeInHierarchy)
                                 {
-                                    IAPController.Instance.StorePopup.ClosePopup();
+                                    if (!IAPController.purchaseInProgress)
+                                    {
+                                        IAPController.Instance.StorePopup.ClosePopup();
+                                    }
                                 }
                                 else
                                 {
@@ -695,6 +698,7 @@ public class GameManager : MonoBehaviour
             }
             else
             {
+                Appodeal.hide(Appodeal.BANNER);
                 panelAds = GameObject.FindGameObjectWithTag("PanelAds");
                 if (panelAds != null)
                 {

@@ -99,9 +99,9 @@ public class GamePlayControl : MonoBehaviour
 			}
 			if (flag)
 			{
-				// The old page is disabled after the new one is enabled, so showing the current
-				// page again hides it.
-				if (uIPageBase != null)
+				// The old page is disabled after the new one is enabled; showing the current page
+				// again keeps it.
+				if (uIPageBase != null && uIPageBase != this.activePage)
 				{
 					uIPageBase.DisablePage();
 				}

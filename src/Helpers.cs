@@ -536,16 +536,15 @@ public class Helpers : MonoBehaviour
 
     private IEnumerator MassExtinction(bool getAchiev = false)
     {
-        // The step is taken from the first frame's deltaTime and reused, so the crosshair's speed
-        // depends on that frame's rate.
-        float moveSpeed = 10f * Time.deltaTime;
+        // Units per second; each frame's step uses that frame's deltaTime.
+        float moveSpeed = 10f;
         foreach (Cell kcl in killList)
         {
             // The crosshair visits each victim in list order, and each cell is cleared only once
             // the crosshair reaches it (within 0.1).
             while ((kcl.gameObject.transform.position - Crosshair.gameObject.transform.position).sqrMagnitude > 0.01f)
             {
-                Crosshair.gameObject.transform.position = Vector3.MoveTowards(Crosshair.gameObject.transform.position, kcl.gameObject.transform.position, moveSpeed);
+                Crosshair.gameObject.transform.position = Vector3.MoveTowards(Crosshair.gameObject.transform.position, kcl.gameObject.transform.position, moveSpeed * Time.deltaTime);
                 yield return null;
             }
             kcl.PS_Boom.Play();
@@ -990,5 +989,6 @@ public class Helpers : MonoBehaviour
         Field.Instance.activeHelper = false;
         Field.Instance.activeGame = true;
         panel.SetActive(false);
+        IsPopupActive = false;
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections;
-using AppodealAds.Unity.Api;
 using UnityEngine;
 using VoxelBusters.NativePlugins;
 
@@ -96,8 +95,6 @@ public class IAPController : MonoBehaviour
         Sound.Init();
         Sound.json.ads = false;
         Sound.Save();
-        // UpdateADS only hides the placeholder panel in play, so the banner is taken down here.
-        Appodeal.hide(Appodeal.BANNER);
         GameManager.Instance.UpdateADS();
     }
 }

@@ -84,11 +84,15 @@ public class PopupGameMenu : MonoBehaviour
 		Sound.PlaySound ("CloseMenu");
 		Animator anim = CurrentPopup [0].GetComponent<Animator> ();
 		if (anim != null) {
+			// Only the popups open now close when the clip ends; one shown meanwhile stays.
+			List<GameObject> closing = new List<GameObject> (CurrentPopup);
+			CurrentPopup.Clear ();
 			Disaster.Instance.InvokeAfterAnim (anim, "HidePopup", () => {
-				foreach (GameObject popup in CurrentPopup) {
-					popup.SetActive (false);
+				foreach (GameObject popup in closing) {
+					if (!CurrentPopup.Contains (popup)) {
+						popup.SetActive (false);
+					}
 				}
-				CurrentPopup.Clear ();
 			});
 		} else {
 			foreach (GameObject popup in CurrentPopup) {

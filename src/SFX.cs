@@ -9,6 +9,9 @@ using UnityEngine;
 /// </summary>
 public static class SFX
 {
+    // Counts tornado starts, so a stop scheduled before a new start leaves that one playing.
+    private static int tornadoStarts;
+
     /// <summary>
     /// Stopping the group before playing means repeated calls restart the sound instead of layering
     /// copies; the same stop-then-play order is used by every play method below.
@@ -334,6 +337,7 @@ public static class SFX
             return;
         }
 
+        tornadoStarts++;
         MasterAudio.SetBusVolumeByName("Loop", 1);
         MasterAudio.StopAllOfSound("Tornado");
         MasterAudio.PlaySoundAndForget("Tornado", volumePercentage, pitch, delay);
@@ -377,11 +381,13 @@ public static class SFX
         var vol = 1f;
 
         MasterAudio.FadeBusToVolume("Loop", 0f, vol);
+        int starts = tornadoStarts;
 
         // Requires Disaster.Instance to exist when this is called, since the delayed stop and bus
         // reset are scheduled through it.
         Disaster.Instance.InvokeWithDelay(vol, () =>
         {
+            if (starts != tornadoStarts) return;
             MasterAudio.StopAllOfSound("Tornado");
             // Restores the bus so later sounds on "Loop" play at full volume.
             MasterAudio.SetBusVolumeByName("Loop", 1);

@@ -241,21 +241,18 @@ public class Score : MonoBehaviour
 
     private void RegistrAchievement( int dd )
     {
-        // Strictly greater on both sides, so landing exactly on 10000 grants nothing; one add
-        // grants at most one tier.
-        if ( fullScore < 10000 && fullScore + dd > 10000 )
+        // Reaching a tier exactly counts; one add grants every tier it crosses.
+        if ( fullScore < 10000 && fullScore + dd >= 10000 )
         {
             Achievements.RegisterAchievement( "Scientist" );
         }
-        else
-            if ( fullScore < 100000 && fullScore + dd > 100000 )
-            {
-                Achievements.RegisterAchievement( "MasterScientist" );
-            }
-            else
-                if ( fullScore < 1000000 && fullScore + dd > 1000000 )
-                {
-                    Achievements.RegisterAchievement( "ExpertScientist" );
-                }
+        if ( fullScore < 100000 && fullScore + dd >= 100000 )
+        {
+            Achievements.RegisterAchievement( "MasterScientist" );
+        }
+        if ( fullScore < 1000000 && fullScore + dd >= 1000000 )
+        {
+            Achievements.RegisterAchievement( "ExpertScientist" );
+        }
     }
 }

@@ -10,6 +10,7 @@ public class UIPageBase : MonoBehaviour
 {
 	protected GamePlayControl controller;
     public static string Id;
+	private Coroutine delayHide;
 
 	public void SetController(GamePlayControl aCtr)
 	{
@@ -67,7 +68,7 @@ public class UIPageBase : MonoBehaviour
 		if (component != null)
 		{
 			component.SetTrigger("Close");
-			StartCoroutine(DelayHide(1f));
+			this.delayHide = StartCoroutine(DelayHide(1f));
 		}
 		else
 		{
@@ -76,7 +77,7 @@ public class UIPageBase : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A page reopened within that second is still deactivated when this coroutine finishes.
+	/// A page reopened within that second stops this coroutine, so it stays.
 	/// </summary>
 	IEnumerator DelayHide(float delay)
 	{
@@ -96,6 +97,10 @@ public class UIPageBase : MonoBehaviour
 	public void EnablePage()
 	{
 		// The page is activated before OnPageShow so its Animator can accept the Open trigger.
+		if (this.delayHide != null)
+		{
+			StopCoroutine(this.delayHide);
+		}
 		base.gameObject.SetActive(true);
 		this.OnPageShow();
 	}

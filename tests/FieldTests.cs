@@ -154,7 +154,7 @@ public class FieldTests
 		string output = game.Run(Craft(game, 0, 0, "7:2 30:3", "1,2,3,1,2", 1,
 			"{\"path\":[14,21,27,26,25,19],\"segments\":[{\"cellID\":19,\"position\":4},{\"cellID\":14,\"position\":8}]}"),
 			"tap Cell7", "tap Cell0", "wait 3", "show Field", "tap GameMenuButton", "show PopupGameSettings", "tap Settings", "wait 1", "tap ToggleSound",
-			"tap ToggleVibro", "show PopupSettings", "tap CloseSettings", "wait 1",
+			"tap ToggleVibro", "show PopupSettings", "tap CloseSettings", "tap GameMenuButton", "wait 1", "tap Resume", "wait 1",
 			"key escape", "show PopupExit", "tap ExitNo", "wait 1", "tap GameMenuButton", "tap ToMainMenu", "wait 2", "tap MainMenu/Continue", "wait 3", "show Field",
 			"tap GameMenuButton", "tap ChangePlanet", "wait 2", "tap Earth/Stage1", "tap Panel/Continue", "wait 3", "show Field", "quit");
 		List<string> boards = Boards(output);
@@ -169,6 +169,11 @@ public class FieldTests
 		output = game.Run("wait 1", "tap MainMenu/Continue", "wait 3", "show Field", "quit");
 		Assert.Equal(boards[0], Assert.Single(Boards(output)));
 		Assert.DoesNotContain("Sound:", output);
+
+		// Restart right after a cancelled helper saved the field: the stage begins anew.
+		game.Save(prefs: new JsonObject { ["Coin"] = 500 }, key: "Difficulty1World0Map0");
+		output = game.Run(Continue, "tap MagicButton", "tap HuntButton", "tap GameMenuButton", "tap GameMenuButton", "tap Restart", "wait 3", "quit");
+		Assert.Contains("Not have field data", output);
 	}
 
 	[Fact]

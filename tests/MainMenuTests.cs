@@ -17,7 +17,8 @@ public class MainMenuTests
 	{
 		using GameRun game = new GameRun();
 		game.Env["GAME_TWITTER_USER"] = "annlee";
-		string output = game.Run("wait 1", "tap Options", "wait 1", "tap SocialPanel/Twitter", "wait 2", "tap Pages/Options/Back", "wait 1",
+		// Options tapped again as the menu fades out: the page shown stays.
+		string output = game.Run("wait 1", "tap Options", "wait 1.05", "tap MainMenu/Options", "wait 2", "tap SocialPanel/Twitter", "wait 2", "tap Pages/Options/Back", "wait 1",
 			"tap Play", "show PopupFirst", "tap PopupFirst/Tutorial", "wait 1", "show Pages/Tutorial",
 			"tap PlayTutorial", "wait 1", "show Earth", "key escape", "wait 1",
 			"tap About", "wait 1", "tap WWW", "tap Mail", "key escape", "wait 1",
