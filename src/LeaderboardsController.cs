@@ -42,7 +42,7 @@ public class LeaderboardsController : MonoBehaviour {
     private int maxResultCount = 0;
     /// <summary>
     /// Entries on each side of the player in a player-centred fetch, which asks for 2 * delta + 1
-    /// entries.
+    /// entries. Its start is rounded down to a page start, so up to a page less lies below him.
     /// </summary>
     [SerializeField]
     private int deltaResultCount = 0;
@@ -233,14 +233,17 @@ public class LeaderboardsController : MonoBehaviour {
         request.ProfileConstraints.ShowDisplayName = true;
         request.ProfileConstraints.ShowStatistics = true;
         request.StartPosition = (playerCentred) && (playerPosition - deltaResultCount > 0) ? playerPosition - deltaResultCount : 0;
+        // Rounded down to a page start, so the player's page is also a page of the fetched list.
+        request.StartPosition -= request.StartPosition % maxResultPerPage;
         // Each world has its own statistic, so each world has its own leaderboard.
         request.StatisticName = GameManager.Instance.GetCurrentWorldName();
 
         PlayFabClientAPI.GetLeaderboard(request, result =>
         {
             // Set inside the callback from the argument, so the request's start position overrides
-            // any paging done while it was pending.
-            currentStartPosition = startPosition;
+            // any paging done while it was pending. The list begins at the fetch's start position,
+            // so the page start is counted from there.
+            currentStartPosition = startPosition - request.StartPosition;
             resultPlayerList.Clear();
             resultPlayerList = result.Leaderboard;
             Debug.LogFormat("Complete. Leaderboard result count: {0}", resultPlayerList.Count);
@@ -251,6 +254,7 @@ public class LeaderboardsController : MonoBehaviour {
             ShowPageValue(resultPlayerList, currentStartPosition, count);
         }, error => {
             Debug.Log(error.GenerateErrorReport());
+            ShowPageValue(null, currentStartPosition, 0);
         });
     }
 
@@ -286,6 +290,7 @@ public class LeaderboardsController : MonoBehaviour {
             }
         }, error => {
             Debug.Log(error.GenerateErrorReport());
+            ShowPageValue(null, currentStartPosition, 0);
         });
     }
 
@@ -331,6 +336,7 @@ public class LeaderboardsController : MonoBehaviour {
             }
         }, error => {
             Debug.Log(error.GenerateErrorReport());
+            ShowPageValue(null, curPosition, 0);
         });
     }
 
@@ -352,6 +358,7 @@ public class LeaderboardsController : MonoBehaviour {
             GetFriendLeaderboard(0, true);
         }, error => {
             Debug.LogWarning(error.GenerateErrorReport());
+            ShowPageValue(null, 0, 0);
         });
     }
 
@@ -439,16 +446,16 @@ public class LeaderboardsController : MonoBehaviour {
         IsPopupShowed = true;
         GameManager.Instance.UpdateADS();
         LeaderboardPopup.PlanetNameText.text = GameManager.Instance.GetPanelHeaderText();
-        // In GamePlay the field is paused and the best score is submitted first, so the player's
-        // entry includes it. The popup opens only on success, and the fetch waits
+        // In GamePlay the best score is submitted first, so the player's entry includes it. The
+        // field is paused and the popup opens only on success, and the fetch waits
         // GameManager.wait_1. If the player is offline, logged out or the update fails, OnSuccess
-        // never runs and the popup stays closed.
+        // never runs, the popup stays closed and play goes on.
         if (SceneManager.GetActiveScene().name == "GamePlay")
         {
-            Field.Instance.activeGame = false;
             RegisterScoreOnLeaderboard(FieldData.Instance.gameJSON.LeaderboardName(),
                 World.GetMaxScore(FieldData.Instance.gameJSON.world, FieldData.Instance.gameJSON.map), () =>
                 {
+                    Field.Instance.activeGame = false;
                     LeaderboardPopup.gameObject.SetActive(true);
                     GameManager.Instance.InvokeWithDelay(GameManager.wait_1, () => GetAroundPlayerScore());
                 });

@@ -128,6 +128,15 @@ public class SocialTests
 				"show RankCounter", "show Row1", "show PopupGameSettings", "tap CloseLeaderboard", "tap GameMenuButton", "show PopupGameSettings/Title", "quit");
 			// The menu closed as the board opened; closing the board gave play back.
 			InOrder(output, "RankCounter \"1/2\"", Row(1, 1, "Player 1", 5000), "No such object: PopupGameSettings", "Title \"Menu\"");
+			// Sixty players above: around me opens at the player's page of the window it fetched.
+			JsonArray board = JsonNode.Parse(File.ReadAllText(backend)).AsArray();
+			for (int i = 0; i < 60; i++)
+			{
+				board.Add(new JsonObject { ["PlayFabId"] = "Rival" + i, ["DisplayName"] = "Rival " + i, ["Statistics"] = new JsonObject { ["World1Map1"] = 9000 + i } });
+			}
+			File.WriteAllText(backend, board.ToJsonString());
+			output = me.Run("wait 5", "tap Play", "wait 1", "tap PopupFirst/Play", "wait 1", "tap Stage1", "wait 1", "tap ChooseWorld/Panel/Leaderboard", "wait 1", Page, "quit");
+			InOrder(output, Counter("6/7", true, true), Row(1, 61, "Player 1", 5000), Row(2, 62, "Player 12 of the Big Eco", 1200));
 		}
 		finally
 		{
