@@ -123,6 +123,8 @@ public class FacebookController : MonoBehaviour
                 FB.API(profileQuery, HttpMethod.GET, ProfileResult);
             }
         }
+
+        retryCounter = 0;
     }
 
     void AuthCallback(ILoginResult result)
@@ -174,6 +176,13 @@ public class FacebookController : MonoBehaviour
             PlayFabLogin.Instance.Login(FacebookToken);
         }
         
+        // Login's caller goes on once the token is refreshed, also when the user was already
+        // logged in.
+        if (FB.IsLoggedIn && loginSuccessCallback != null)
+        {
+            loginSuccessCallback();
+            loginSuccessCallback = null;
+        }
     }
 
     void InitCallback()
@@ -202,7 +211,7 @@ public class FacebookController : MonoBehaviour
 
     void GetProfile(string facebookId)
     {
-        FB.API("/" + facebookId + "?fields=name,picture.width(128).height(128)", HttpMethod.GET, result =>
+        FB.API("/" + facebookId + "?fields=first_name,picture.width(128).height(128)", HttpMethod.GET, result =>
         {
             if (result.Cancelled || !string.IsNullOrEmpty(result.Error) || string.IsNullOrEmpty(result.RawResult))
                 return;
@@ -297,8 +306,9 @@ public class FacebookController : MonoBehaviour
                 }
             }
         }
-        else
+        else if (retryCounter <= 0)
         {
+            // A running retry loop asks again by itself, so only one is started.
             StartCoroutine(RetryCoroutine());
         }
     }

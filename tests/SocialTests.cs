@@ -52,7 +52,7 @@ public class SocialTests
 		game.Env["GAME_FACEBOOK_USER"] = "Ann Lee";
 		game.Env["GAME_GOOGLE_USER"] = "ann";
 		game.Env["GAME_TWITTER_USER"] = "annlee";
-		string output = game.Run(Options, "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 2",
+		string output = game.Run(Options, "tap SocialPanel/Facebook", "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 2",
 			"show SocialPanel", "tap TwitterAccount", "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 1",
 			"show SocialPanel", "tap Pages/Options/Back", "wait 1", ToStage, "show SystemPopup/Panel/Message", "quit");
 		InOrder(output, "Facebook [Facebook]\n    Text \"Log out from Facebook\"\n    FacebookIcon [LoginFacebook]\n  FacebookName \"Ann Lee\"\n" +
@@ -67,6 +67,8 @@ public class SocialTests
 		// The Facebook login went on to the backend with the token, and the profile's name was stored.
 		InOrder(output, "PlayFab. Login with Facebook is complete successful!", "Facebook FullName: Ann Lee", "PlayFab. Success Updat UserName",
 			"Facebook AvatarUrl: https://graph.facebook.com/", "PlayFab. Success Update Avatar", "FB account is linked to PlayFab");
+			// A second tap before the login ends logs in again, while logged in, and that login goes on too.
+			Assert.Equal(2, Count(output, "Facebook login success"));
 	}
 
 	[Fact]
