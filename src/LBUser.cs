@@ -44,10 +44,15 @@ public class LBUser : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call starts an independent download. Whichever finishes last sets the texture.
+    /// Each call stops the row's running download and starts a new one, so the last URL sets the
+    /// texture.
     /// </summary>
     public void GetAwatar(string url)
     {
+        if (getAvatarCoroutite != null)
+        {
+            StopCoroutine(getAvatarCoroutite);
+        }
         getAvatarCoroutite = StartCoroutine(LoadAvatarCoroutine(url));
     }
 
@@ -56,6 +61,6 @@ public class LBUser : MonoBehaviour
         WWW www = new WWW(url);
         yield return www;
 
-        AvatarImage.texture = www.texture;
+        OnLoadAvatarFinished(www.texture, www.error);
     }
 }

@@ -23,6 +23,11 @@ public class RecommendController : MonoBehaviour
     Coroutine WaitLoading;
 
     private string shareText => string.Format(TF.GetEcoText("Recommend"));
+#if UNITY_IOS
+    private string shareUrl => IOSUrl;
+#else
+    private string shareUrl => AndroidUrl;
+#endif
 
     /// <summary>
     /// The toggles mirror which networks are already rewarded; the coin marker hides only when all
@@ -44,23 +49,23 @@ public class RecommendController : MonoBehaviour
     {
         GameManager.Instance.StartLoading(SocialType.Facebook, Loading);
 
-        // Facebook is shared with no text or image, only the link. Every network passes
-        // AndroidUrl; IOSUrl is not read here.
-        Sharing.ShareFacebook(null, null, false, OnCompleteFacebook, AndroidUrl);
+        // Facebook is shared with no text or image, only the link. Every network passes the
+        // platform's URL, IOSUrl on iOS and AndroidUrl elsewhere.
+        Sharing.ShareFacebook(null, null, false, OnCompleteFacebook, shareUrl);
     }
 
     public void RecomendTwitter()
     {
         GameManager.Instance.StartLoading(SocialType.Twitter, Loading);
 
-        Sharing.ShareTwitter(shareText, shareTexture, false, OnCompleteTwitter, AndroidUrl);
+        Sharing.ShareTwitter(shareText, shareTexture, false, OnCompleteTwitter, shareUrl);
     }
 
     public void RecomendGoogle()
     {
         GameManager.Instance.StartLoading(SocialType.GooglePlus, Loading);
 
-        Sharing.ShareGoogle(shareText, shareTexture, false, OnCompleteGoogle, AndroidUrl);
+        Sharing.ShareGoogle(shareText, shareTexture, false, OnCompleteGoogle, shareUrl);
     }
 
     /// <summary>
