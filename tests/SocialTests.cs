@@ -52,7 +52,7 @@ public class SocialTests
 		game.Env["GAME_FACEBOOK_USER"] = "Ann Lee";
 		game.Env["GAME_GOOGLE_USER"] = "ann";
 		game.Env["GAME_TWITTER_USER"] = "annlee";
-		string output = game.Run(Options, "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 2",
+		string output = game.Run(Options, "tap SocialPanel/Facebook", "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 2",
 			"show SocialPanel", "tap TwitterAccount", "tap SocialPanel/Facebook", "tap SocialPanel/Google", "tap SocialPanel/Twitter", "wait 1",
 			"show SocialPanel", "tap Pages/Options/Back", "wait 1", ToStage, "show SystemPopup/Panel/Message", "quit");
 		InOrder(output, "Facebook [Facebook]\n    Text \"Log out from Facebook\"\n    FacebookIcon [LoginFacebook]\n  FacebookName \"Ann Lee\"\n" +
@@ -67,6 +67,8 @@ public class SocialTests
 		// The Facebook login went on to the backend with the token, and the profile's name was stored.
 		InOrder(output, "PlayFab. Login with Facebook is complete successful!", "Facebook FullName: Ann Lee", "PlayFab. Success Updat UserName",
 			"Facebook AvatarUrl: https://graph.facebook.com/", "PlayFab. Success Update Avatar", "FB account is linked to PlayFab");
+			// A second tap before the login ends logs in again, while logged in, and that login goes on too.
+			Assert.Equal(2, Count(output, "Facebook login success"));
 	}
 
 	[Fact]
@@ -128,6 +130,15 @@ public class SocialTests
 				"show RankCounter", "show Row1", "show PopupGameSettings", "tap CloseLeaderboard", "tap GameMenuButton", "show PopupGameSettings/Title", "quit");
 			// The menu closed as the board opened; closing the board gave play back.
 			InOrder(output, "RankCounter \"1/2\"", Row(1, 1, "Player 1", 5000), "No such object: PopupGameSettings", "Title \"Menu\"");
+			// Sixty players above: around me opens at the player's page of the window it fetched.
+			JsonArray board = JsonNode.Parse(File.ReadAllText(backend)).AsArray();
+			for (int i = 0; i < 60; i++)
+			{
+				board.Add(new JsonObject { ["PlayFabId"] = "Rival" + i, ["DisplayName"] = "Rival " + i, ["Statistics"] = new JsonObject { ["World1Map1"] = 9000 + i } });
+			}
+			File.WriteAllText(backend, board.ToJsonString());
+			output = me.Run("wait 5", "tap Play", "wait 1", "tap PopupFirst/Play", "wait 1", "tap Stage1", "wait 1", "tap ChooseWorld/Panel/Leaderboard", "wait 1", Page, "quit");
+			InOrder(output, Counter("6/7", true, true), Row(1, 61, "Player 1", 5000), Row(2, 62, "Player 12 of the Big Eco", 1200));
 		}
 		finally
 		{
