@@ -67,8 +67,8 @@ public class SocialTests
 		// The Facebook login went on to the backend with the token, and the profile's name was stored.
 		InOrder(output, "PlayFab. Login with Facebook is complete successful!", "Facebook FullName: Ann Lee", "PlayFab. Success Updat UserName",
 			"Facebook AvatarUrl: https://graph.facebook.com/", "PlayFab. Success Update Avatar", "FB account is linked to PlayFab");
-			// A second tap before the login ends logs in again, while logged in, and that login goes on too.
-			Assert.Equal(2, Count(output, "Facebook login success"));
+		// A second tap before the login ends logs in again, while logged in, and that login goes on too.
+		Assert.Equal(2, Count(output, "Facebook login success"));
 	}
 
 	[Fact]
