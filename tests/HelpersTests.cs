@@ -62,9 +62,10 @@ public class HelpersTests
 		Assert.Equal(10, Count(After(output, "\nField\n"), "Image [Unit0]"));
 		Assert.True((bool)game.Saved()["videoViewed"]);
 
-		// Play goes on: a unit moves into a cell the video freed.
+		// Play goes on: a unit moves into a cell the video freed (with no pieces queued, none lands to merge with it).
 		int[] cells = List(game.Saved(), "cell");
 		int to = Enumerable.Range(0, 36).First(i => cells[i] == 0 && cells[i + 6] > 0);
+		game.Save("{\"nextCell\":[]}");
 		output = game.Run(Continue, "show GameOver", "tap Cell" + (to + 6), "tap Cell" + to, "wait 3", "show Cell" + to + "/Image", "quit");
 		Assert.DoesNotContain("GameOverPanel", output);
 		Assert.Contains("Image [Unit" + cells[to + 6] + "]", output);
