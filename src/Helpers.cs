@@ -984,11 +984,12 @@ public class Helpers : MonoBehaviour
 
     public void OpenStore()
     {
-        // Leaving for the store drops any helper state and returns to play without the cancel
-        // sound or a save.
+        // Leaving for the store drops any helper state and the no-money view, and returns to
+        // play without the cancel sound or a save.
         Field.Instance.activeHelper = false;
         Field.Instance.activeGame = true;
         panel.SetActive(false);
+        NoEcoinsOff();
         IsPopupActive = false;
     }
 }
