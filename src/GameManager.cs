@@ -43,7 +43,7 @@ public class GameManager : MonoBehaviour
     /// True for any reachability other than NotReachable, so it reports a network route, not that a
     /// service actually answers.
     /// </summary>
-    public bool InternetConnected { get { return (Application.internetReachability == NetworkReachability.NotReachable) ? false : true; } }
+    public bool InternetConnected { get { return Application.internetReachability != NetworkReachability.NotReachable; } }
     public bool AppOnFocus { get; private set; }
     public int changeFocusCount { get; private set; }
     public bool AppOnPause { get; private set; }
@@ -74,7 +74,7 @@ public class GameManager : MonoBehaviour
     /// Height over width, so a 1080x2160 portrait screen gives 2.0 and any taller screen exceeds
     /// the 2 threshold.
     /// </summary>
-    public float aspectRetio { get { return (float)Screen.height / (float)Screen.width * 1f; } }
+    public float aspectRetio { get { return (float)Screen.height / Screen.width; } }
     public Coroutine WaitLoading { get; set; }
 
     private void Awake()
@@ -131,28 +131,28 @@ public class GameManager : MonoBehaviour
     {
         // Each tagged object must exist in the active scene, otherwise GetComponent is called on
         // null and throws before the null checks run.
-        CanvasScaler cs = GameObject.FindGameObjectWithTag("GameController").GetComponent<CanvasScaler>();
-        CanvasScaler cs2 = GameObject.FindGameObjectWithTag("GameManager").GetComponent<CanvasScaler>();
+        CanvasScaler controllerScaler = GameObject.FindGameObjectWithTag("GameController").GetComponent<CanvasScaler>();
+        CanvasScaler managerScaler = GameObject.FindGameObjectWithTag("GameManager").GetComponent<CanvasScaler>();
         if (aspectRetio > 2)
         {
-            if (cs!=null)
+            if (controllerScaler!=null)
             {
-                cs.matchWidthOrHeight = 0f;
+                controllerScaler.matchWidthOrHeight = 0f;
             }
-            if (cs2!=null)
+            if (managerScaler!=null)
             {
-                cs2.matchWidthOrHeight = 0f;
+                managerScaler.matchWidthOrHeight = 0f;
             }            
         }
         else
         {
-            if (cs != null)
+            if (controllerScaler != null)
             {
-                cs.matchWidthOrHeight = 1f;
+                controllerScaler.matchWidthOrHeight = 1f;
             }
-            if (cs2 != null)
+            if (managerScaler != null)
             {
-                cs2.matchWidthOrHeight = 1f;
+                managerScaler.matchWidthOrHeight = 1f;
             }
         }
         switch (GetActiveSceneName)
@@ -161,12 +161,12 @@ public class GameManager : MonoBehaviour
                 {
                     RectTransform rectCanvasAnyWorkZone = GameObject.FindGameObjectWithTag("CanvasAnyWorkZone").GetComponent<RectTransform>();
                     RectTransform rectCanvasFieldWorkZone = GameObject.FindGameObjectWithTag("CanvasFieldWorkZone").GetComponent<RectTransform>();
-                    CanvasScaler cs3 = GameObject.FindGameObjectWithTag("CanvasFields").GetComponent<CanvasScaler>();
+                    CanvasScaler fieldsScaler = GameObject.FindGameObjectWithTag("CanvasFields").GetComponent<CanvasScaler>();
                     if (aspectRetio > 2)
                     {
-                        if (cs3 != null)
+                        if (fieldsScaler != null)
                         {
-                            cs3.matchWidthOrHeight = 0f;
+                            fieldsScaler.matchWidthOrHeight = 0f;
                         }
                         if (rectCanvasAnyWorkZone != null)
                         {
@@ -182,9 +182,9 @@ public class GameManager : MonoBehaviour
                     }
                     else
                     {
-                        if (cs3 != null)
+                        if (fieldsScaler != null)
                         {
-                            cs3.matchWidthOrHeight = 1f;
+                            fieldsScaler.matchWidthOrHeight = 1f;
                         }
                         if (rectCanvasAnyWorkZone != null)
                         {
@@ -247,8 +247,7 @@ public class GameManager : MonoBehaviour
 
     public void AppodealAdsInit()
     {
-        string appodealKey = string.Empty;
-        appodealKey = appodealKeyAndroid;
+        string appodealKey = appodealKeyAndroid;
 
         if (appodealIsInTestMode)
         {

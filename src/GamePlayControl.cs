@@ -84,26 +84,26 @@ public class GamePlayControl : MonoBehaviour
 	{
 		if (this.ready)
 		{
-			UIPageBase uIPageBase = this.activePage;
-			bool flag = false;
+			UIPageBase previousPage = this.activePage;
+			bool found = false;
 			foreach (UIPageBase current in this.uiPages)
 			{
 				// Several pages with the same name are all enabled, and the last one becomes
 				// active.
 				if (current.name == name)
 				{
-					flag = true;
+					found = true;
 					current.EnablePage();
 					this.activePage = current;
 				}
 			}
-			if (flag)
+			if (found)
 			{
 				// The old page is disabled after the new one is enabled; showing the current page
 				// again keeps it.
-				if (uIPageBase != null && uIPageBase != this.activePage)
+				if (previousPage != null && previousPage != this.activePage)
 				{
-					uIPageBase.DisablePage();
+					previousPage.DisablePage();
 				}
 			}
 			else
@@ -127,6 +127,5 @@ public class GamePlayControl : MonoBehaviour
 		this.ready = false;
 		yield return new WaitForSeconds(1f);
 		this.ready = true;
-		yield break;
 	}
 }

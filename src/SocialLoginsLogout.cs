@@ -218,18 +218,18 @@ public class SocialLoginsLogout : MonoBehaviour
 	{
 		// Unavailable (not initialised or offline) overrides the signed-in state for text and
 		// icon, but the user name still follows FB.IsLoggedIn alone.
-		bool flag = !FB.IsInitialized || !GameManager.Instance.InternetConnected;
+		bool unavailable = !FB.IsInitialized || !GameManager.Instance.InternetConnected;
 		bool isLoggedIn = FB.IsLoggedIn;
-		string text = string.Format(TF.GetEcoText("NotAvailable"), TF.GetEcoText("CheckInternet"));
+		string notAvailableText = string.Format(TF.GetEcoText("NotAvailable"), TF.GetEcoText("CheckInternet"));
 		if (FacebookLoginText != null)
 		{
-			FacebookLoginText.text = (flag ? text : (isLoggedIn ? TF.GetEcoText("LogoutFromFacebook") : TF.GetEcoText("LoginToFacebook")));
+			FacebookLoginText.text = (unavailable ? notAvailableText : (isLoggedIn ? TF.GetEcoText("LogoutFromFacebook") : TF.GetEcoText("LoginToFacebook")));
 		}
 		if (FacebookLoginImage != null)
 		{
 			// The "Logout" sprite is shown for the signed-out or unavailable state and the "Login"
 			// sprite for signed in.
-			FacebookLoginImage.sprite = ((flag || !isLoggedIn) ? GameManager.Instance.SystemPopup.LogoutFacebookSprite : GameManager.Instance.SystemPopup.LoginFacebookSprite);
+			FacebookLoginImage.sprite = ((unavailable || !isLoggedIn) ? GameManager.Instance.SystemPopup.LogoutFacebookSprite : GameManager.Instance.SystemPopup.LoginFacebookSprite);
 		}
 		if (FacebookUserName != null)
 		{
@@ -247,25 +247,25 @@ public class SocialLoginsLogout : MonoBehaviour
 	/// </summary>
 	public void ChangeGoogleText()
 	{
-		bool flag = !NPBinding.GameServices.IsAvailable() || !GameManager.Instance.InternetConnected;
+		bool unavailable = !NPBinding.GameServices.IsAvailable() || !GameManager.Instance.InternetConnected;
 		bool isAuthenticated = NPBinding.GameServices.LocalUser.IsAuthenticated;
-		string text = string.Format(TF.GetEcoText("NotAvailable"), TF.GetEcoText("CheckInternet"));
-		GoogleLoginText.text = (flag ? text : (isAuthenticated ? TF.GetEcoText("LogoutFromGoogle") : TF.GetEcoText("LoginToGoogle")));
-		GoogleLoginImage.sprite = ((flag || !isAuthenticated) ? GameManager.Instance.SystemPopup.LogoutGoogleSprite : GameManager.Instance.SystemPopup.LoginGoogleSprite);
+		string notAvailableText = string.Format(TF.GetEcoText("NotAvailable"), TF.GetEcoText("CheckInternet"));
+		GoogleLoginText.text = (unavailable ? notAvailableText : (isAuthenticated ? TF.GetEcoText("LogoutFromGoogle") : TF.GetEcoText("LoginToGoogle")));
+		GoogleLoginImage.sprite = ((unavailable || !isAuthenticated) ? GameManager.Instance.SystemPopup.LogoutGoogleSprite : GameManager.Instance.SystemPopup.LoginGoogleSprite);
 		GoogleUserName.text = (isAuthenticated ? NPBinding.GameServices.LocalUser.Name : string.Empty);
 		GoogleUserName.gameObject.SetActive(isAuthenticated && !string.IsNullOrEmpty(NPBinding.GameServices.LocalUser.Name));
 	}
 
 	public void ChangeTwitterText()
 	{
-		bool flag = !TwitterController.IsInitialised || !GameManager.Instance.InternetConnected;
-		bool flag2 = NPBinding.Twitter.IsLoggedIn();
-		string text = string.Format(TF.GetEcoText("NotAvailable"), TF.GetEcoText("CheckInternet"));
-		TwitterLoginText.text = (flag ? text : (flag2 ? TF.GetEcoText("LogoutFromTwitter") : TF.GetEcoText("LoginToTwitter")));
-		TwitterLoginImage.sprite = ((flag || !flag2) ? GameManager.Instance.SystemPopup.LogoutTwitterSprite : GameManager.Instance.SystemPopup.LoginTwitterSprite);
+		bool unavailable = !TwitterController.IsInitialised || !GameManager.Instance.InternetConnected;
+		bool isLoggedIn = NPBinding.Twitter.IsLoggedIn();
+		string notAvailableText = string.Format(TF.GetEcoText("NotAvailable"), TF.GetEcoText("CheckInternet"));
+		TwitterLoginText.text = (unavailable ? notAvailableText : (isLoggedIn ? TF.GetEcoText("LogoutFromTwitter") : TF.GetEcoText("LoginToTwitter")));
+		TwitterLoginImage.sprite = ((unavailable || !isLoggedIn) ? GameManager.Instance.SystemPopup.LogoutTwitterSprite : GameManager.Instance.SystemPopup.LoginTwitterSprite);
 		// Always copies the stored name; visibility alone hides it when signed out, since logout
 		// clears the stored name to empty.
 		TwitterUserName.text = TwitterController.UserName;
-		TwitterUserName.gameObject.SetActive(flag2 && !string.IsNullOrEmpty(TwitterController.UserName));
+		TwitterUserName.gameObject.SetActive(isLoggedIn && !string.IsNullOrEmpty(TwitterController.UserName));
 	}
 }

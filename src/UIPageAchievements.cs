@@ -42,20 +42,20 @@ public class UIPageAchievements : UIPageBase
 		foreach (AchievementJSON.Achieve ach in achieve) {
 			if (ach.complete) {
 				GameObject go = Instantiate(iconPrefab, parent);
-				AchievementIcon ia = go.GetComponent<AchievementIcon>();
-				ia.InitIcon(ach);
+				AchievementIcon icon = go.GetComponent<AchievementIcon>();
+				icon.InitIcon(ach);
 				
-				icons.Add (ia);
+				icons.Add (icon);
 				yield return null;
 			}
 		}
 		foreach (AchievementJSON.Achieve ach in achieve) {
 			if (!ach.complete) {
 				GameObject go = Instantiate(iconPrefab, parent);
-				AchievementIcon ia = go.GetComponent<AchievementIcon>();
-				ia.InitIcon(ach);
+				AchievementIcon icon = go.GetComponent<AchievementIcon>();
+				icon.InitIcon(ach);
 				
-				icons.Add (ia);
+				icons.Add (icon);
 				yield return null;
 			}
 		}

@@ -46,10 +46,10 @@ public class UIPageBase : MonoBehaviour
 
 	public virtual void OnPageShow()
 	{
-		Animator component = base.GetComponent<Animator>();
-		if (component != null)
+		Animator animator = base.GetComponent<Animator>();
+		if (animator != null)
 		{
-			component.SetTrigger("Open");
+			animator.SetTrigger("Open");
 		}
 	}
 
@@ -64,10 +64,10 @@ public class UIPageBase : MonoBehaviour
     /// </summary>
     public virtual void OnPageHide()
 	{
-		Animator component = base.GetComponent<Animator>();
-		if (component != null)
+		Animator animator = base.GetComponent<Animator>();
+		if (animator != null)
 		{
-			component.SetTrigger("Close");
+			animator.SetTrigger("Close");
 			this.delayHide = StartCoroutine(DelayHide(1f));
 		}
 		else

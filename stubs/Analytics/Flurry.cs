@@ -4,8 +4,6 @@ using UnityEngine;
 
 namespace Analytics
 {
-    public interface IAnalytics { }
-
     public enum EventRecordStatus { Failed, Recorded }
 
     /// <summary>Instance is a plain object made on first use; no scene is needed.</summary>
@@ -15,7 +13,7 @@ namespace Analytics
         public static T Instance { get { return instance ?? (instance = new T()); } }
     }
 
-    public sealed class Flurry : MonoSingleton<Flurry>, IAnalytics
+    public sealed class Flurry : MonoSingleton<Flurry>
     {
         bool sessionStarted;
 

@@ -51,7 +51,6 @@ namespace rg.eco
             {
                 AppsFlyer.setAppsFlyerKey("APPSFLYER_DEV_KEY");
 
-                Analytics.IAnalytics analitics= Flurry.Instance;
                 FlurryAndroid.SetLogEnabled(true);
                 UnityEngine.Debug.Log("AppsFlyer.setAppID (\"APPSFLYER_APP_ID\");");
                 AppsFlyer.setAppID("APPSFLYER_APP_ID");
