@@ -121,7 +121,7 @@ public class Cell : MonoBehaviour
 				Disaster.Instance.InvokeWithDelay(Field.wait_1, () => Disaster.Instance.CastUfo(this));
 				
 			}
-			else if ((number == dragonNumber) && (up != false))
+			else if ((number == dragonNumber) && up)
 			{
 				if (number == 7)
 				{

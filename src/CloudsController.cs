@@ -62,9 +62,7 @@ public class CloudsController : MonoBehaviour
 			case 1:
 				BackgroundMiddle.sprite = World1Middle[map];
 
-				int cmap = FieldData.Instance.gameJSON.map;
-
-				switch (cmap)
+				switch (map)
 				{
 					case 0:
 						Clouds.SetActive(true);

@@ -390,7 +390,7 @@ public class FacebookController : MonoBehaviour
     {
         FB.API("/" + requestId, HttpMethod.DELETE, result =>
         {
-            if (result == null || result != null && !string.IsNullOrEmpty(result.Error))
+            if (result == null || !string.IsNullOrEmpty(result.Error))
             {
                 Debug.Log("Gift request " + requestId + " clear failed");
             }

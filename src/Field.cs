@@ -453,9 +453,7 @@ public class Field : MonoBehaviour
         // With secondChain, half the pieces come from the second chain, numbered 11..13.
         if (secondChain && risk < 4 && UnityEngine.Random.Range(0, 2) == 0) risk += 10;
 
-        int rnd = risk;
-
-        return rnd;
+        return risk;
     }
 
     public void AddNumbersToField()
@@ -614,17 +612,17 @@ public class Field : MonoBehaviour
                 if (cl != null && cl.number == 0 && !trace.Contains(cl))
                 {
                     hit = Physics2D.LinecastAll(trace[i].transform.position, cl.transform.position);
-                    bool d = true;
+                    bool noFence = true;
 
                     foreach (RaycastHit2D h in hit)
                     {
                         if (h.collider.GetComponent<Fence>() != null)
                         {
-                            d = false;
+                            noFence = false;
                         }
                     }
 
-                    if (d)
+                    if (noFence)
                     {
                         trace.Add(cl);
                         cl.weight = (trace[i].weight + 1);
@@ -682,7 +680,7 @@ public class Field : MonoBehaviour
             for (int i = 0; i < close.Length; i++)
             {
                 Cell cl = close[i].GetComponent<Cell>();
-                bool d = true;
+                bool noFence = true;
 
                 if (cl != null)
                 {
@@ -692,12 +690,12 @@ public class Field : MonoBehaviour
                     {
                         if (h.collider.GetComponent<Fence>() != null)
                         {
-                            d = false;
+                            noFence = false;
                         }
                     }
                 }
 
-                if (d && cl != null && cl.weight < lastCell.weight && trace.Contains(cl))
+                if (noFence && cl != null && cl.weight < lastCell.weight && trace.Contains(cl))
                 {
                     lastCell = cl;
 
@@ -932,7 +930,7 @@ public class Field : MonoBehaviour
     /// </summary>
     public void CheckAlienHiHi(List<Cell> mergeList, Cell clm = null)
     {
-        List<Cell> s = new List<Cell>();
+        List<Cell> aliens = new List<Cell>();
 
         for (int i = 0; i < mergeList.Count; i++)
         {
@@ -949,18 +947,18 @@ public class Field : MonoBehaviour
             {
                 foreach (Cell c in list)
                 {
-                    if (s.Contains(c) == false)
+                    if (aliens.Contains(c) == false)
                     {
-                        s.Add(c);
+                        aliens.Add(c);
                     }
                 }
             }
         }
 
         // Each collected cell is triggered once, after every merge cell has been looked at.
-        if (s != null)
+        if (aliens != null)
         {
-            foreach (Cell c in s)
+            foreach (Cell c in aliens)
             {
                 c.AlienHiHi();
             }
@@ -1088,17 +1086,17 @@ public class Field : MonoBehaviour
                     if (cl.number == clm.number && !merger.Contains(cl))
                     {
                         hit = Physics2D.LinecastAll(merger[i].transform.position, cl.transform.position);
-                        bool f = true;
+                        bool noFence = true;
 
                         foreach (RaycastHit2D a in hit)
                         {
                             if (a.collider.GetComponent<Fence>() != null)
                             {
-                                f = false;
+                                noFence = false;
                             }
                         }
 
-                        if (f == true)
+                        if (noFence == true)
                         {
                             merger.Add(cl);
                         }
@@ -1290,24 +1288,23 @@ public class Field : MonoBehaviour
     /// </summary>
     public GameObject GetCellSpriteFromPool(int world, Vector3 positionToInst, Transform parent, List<GameObject> PoolList, List<GameObject> instObjectList = null, GameObject instObject = null)
     {
-        bool addToPool = false;
+        bool available = false;
         PoolObject poolComp;
 
         for (int i = 0; i < PoolList.Count; i++)
         {
-            poolComp = null;
             poolComp = PoolList[i].GetComponent<PoolObject>();
 
             if(poolComp != null)
             {
-                addToPool = !PoolList[i].activeInHierarchy && poolComp.readyForGet;
+                available = !PoolList[i].activeInHierarchy && poolComp.readyForGet;
             }
             else
             {
-                addToPool = !PoolList[i].activeInHierarchy;
+                available = !PoolList[i].activeInHierarchy;
             }
 
-            if (addToPool)
+            if (available)
             {
                 if (poolComp != null)
                 {
@@ -1344,7 +1341,6 @@ public class Field : MonoBehaviour
             }
         }
 
-        poolComp = null;
         poolComp = clon.GetComponent<PoolObject>();
         // A new object with PoolObject stays active and is marked taken; one without it starts
         // inactive with its trail off, as callers expect.
@@ -1392,14 +1388,14 @@ public class Field : MonoBehaviour
     /// </summary>
     public bool CheckZeroFullCell()
     {
-        bool b = false;
+        bool allEmpty = false;
         Cell cl = cell.Find(c => c.number > 0);
 
         if (cl == null)
         {
-            b = true;
+            allEmpty = true;
         }
-        return b;
+        return allEmpty;
     }
 
     /// <summary>
@@ -1408,7 +1404,6 @@ public class Field : MonoBehaviour
     /// </summary>
     public Cell GetCellOfNumber(Cell cle, int targetNumber, float radius = 0.5f)
     {
-        Cell clkr = null;
         close = Physics2D.OverlapCircleAll(cle.transform.position, radius);
 
         for (int c = 0; c < close.Length; c++)
@@ -1416,8 +1411,7 @@ public class Field : MonoBehaviour
             Cell tcl = close[c].GetComponent<Cell>();
             if (tcl != null && tcl.number == targetNumber)
             {
-                clkr = tcl;
-                return clkr;
+                return tcl;
             }
         }
 
@@ -1429,7 +1423,7 @@ public class Field : MonoBehaviour
     /// </summary>
     public List<Cell> GetCellsOfNumber(Cell cle, int targetNumber, float radius = 0.5f)
     {
-        List<Cell> clkr = new List<Cell>();
+        List<Cell> result = new List<Cell>();
         close = Physics2D.OverlapCircleAll(cle.transform.position, radius);
 
         for (int c = 0; c < close.Length; c++)
@@ -1437,13 +1431,13 @@ public class Field : MonoBehaviour
             Cell tcl = close[c].GetComponent<Cell>();
             if (tcl != null && tcl.number == targetNumber)
             {
-                clkr.Add(tcl);
+                result.Add(tcl);
             }
         }
 
-        if (clkr.Count > 0)
+        if (result.Count > 0)
         {
-            return clkr;
+            return result;
         }
 
         return null;
@@ -1451,7 +1445,7 @@ public class Field : MonoBehaviour
 
     public List<Cell> GetFullCellsInRadius(Cell cle, float radius = 0.5f)
     {
-        List<Cell> clkr = new List<Cell>();
+        List<Cell> result = new List<Cell>();
         close = Physics2D.OverlapCircleAll(cle.transform.position, radius);
 
         for (int c = 0; c < close.Length; c++)
@@ -1459,13 +1453,13 @@ public class Field : MonoBehaviour
             Cell tcl = close[c].GetComponent<Cell>();
             if (tcl != null && tcl.number > 0)
             {
-                clkr.Add(tcl);
+                result.Add(tcl);
             }
         }
 
-        if (clkr.Count > 0)
+        if (result.Count > 0)
         {
-            return clkr;
+            return result;
         }
 
         return null;
@@ -1473,22 +1467,22 @@ public class Field : MonoBehaviour
 
     public List<Cell> GetEmptyCells()
     {
-        List<Cell> clkr = new List<Cell>();
+        List<Cell> result = new List<Cell>();
 
         foreach (Cell c in cell)
         {
             if (c.number == 0)
             {
-                clkr.Add(c);
+                result.Add(c);
             }
         }
 
-        return clkr;
+        return result;
     }
 
     public List<Cell> GetFullCells(Cell cellType = null)
     {
-        List<Cell> clkr = new List<Cell>();
+        List<Cell> result = new List<Cell>();
 
         foreach (Cell c in cell)
         {
@@ -1496,19 +1490,19 @@ public class Field : MonoBehaviour
             {
                 if (c.number > 0)
                 {
-                    clkr.Add(c);
+                    result.Add(c);
                 }
             }
             else
             {
                 if (c.number == cellType.number)
                 {
-                    clkr.Add(c);
+                    result.Add(c);
                 }
             }
         }
 
-        return clkr;
+        return result;
     }
 
     /// <summary>
@@ -1516,7 +1510,7 @@ public class Field : MonoBehaviour
     /// </summary>
     public List<Cell> GetFullCells(int cellTypeNumper)
     {
-        List<Cell> clkr = new List<Cell>();
+        List<Cell> result = new List<Cell>();
 
         foreach (Cell c in cell)
         {
@@ -1524,12 +1518,12 @@ public class Field : MonoBehaviour
             {
                 if (c.number == cellTypeNumper)
                 {
-                    clkr.Add(c);
+                    result.Add(c);
                 }
             }
         }
 
-        return clkr;
+        return result;
     }
 
     /// <summary>

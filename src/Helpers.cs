@@ -887,13 +887,12 @@ public class Helpers : MonoBehaviour
                     {
                         CrosshairImageAdd.gameObject.SetActive(true);
                         Vector3 shift = selectedSwapCell.transform.position - cl.transform.position;
-                        float speed = shift.magnitude;
+                        float distance = shift.magnitude;
                         // Dividing by the magnitude gives a unit vector. If both cells share a
                         // position this divides by zero.
-                        Vector3 direction = shift / speed;
+                        Vector3 direction = shift / distance;
                         CrosshairImage.transform.rotation = Quaternion.LookRotation(direction);
-                        Vector3 tempVector = selectedSwapCell.transform.position;
-                        if (tempVector.x > cl.transform.position.x)
+                        if (selectedSwapCell.transform.position.x > cl.transform.position.x)
                         {
                             // LookRotation on a 2D direction puts the angle into the x Euler
                             // component. It is moved to z so the arrow image turns in the screen
@@ -905,9 +904,9 @@ public class Helpers : MonoBehaviour
                         {
                             CrosshairImage.transform.rotation = Quaternion.Euler(0, 0, CrosshairImage.transform.rotation.eulerAngles.x);
                         }
-                        // Puts the swap arrow halfway between the two cells. speed is the full
-                        // distance, so speed / 2 is the midpoint.
-                        CrosshairImage.transform.position = Vector3.MoveTowards(cl.transform.position, selectedSwapCell.transform.position, speed / 2);
+                        // Puts the swap arrow halfway between the two cells, half the
+                        // distance from the first.
+                        CrosshairImage.transform.position = Vector3.MoveTowards(cl.transform.position, selectedSwapCell.transform.position, distance / 2);
                         CrosshairImage.transform.localScale = Vector3.one;
                         CrosshairImageAdd.transform.localScale = Vector3.one;
                         if(SwapCoroutineLink != null) StopCoroutine(SwapCoroutineLink);

@@ -65,7 +65,7 @@ public class RocketData : MonoBehaviour
         SetNextMapRocketValue();
 
         // Текуший уровень
-        Filler.fillAmount = ( ( nextMap != null && nextMap.Unlocked ) || ( nextMap == null && PlayerPrefs.HasKey( "CongratulationPopupShow" ) ) ) ? 0 : ( 1 - ( (float) 1 / (float) rocketToUnlock ) * (float) currentRocketStart );
+        Filler.fillAmount = ( ( nextMap != null && nextMap.Unlocked ) || ( nextMap == null && PlayerPrefs.HasKey( "CongratulationPopupShow" ) ) ) ? 0 : ( 1 - ( 1f / rocketToUnlock ) * currentRocketStart );
         rocketStartCountText.text = ( ( nextMap != null && nextMap.Unlocked ) || ( nextMap == null && PlayerPrefs.HasKey( "CongratulationPopupShow" ) ) ) ? string.Format( "{0}", currentRocketStart ) : string.Format( "{0}/{1}", currentRocketStart, rocketToUnlock );
         // Rocket launch freezes the current score as the amount to turn into coins.
         Score.Instance.scoreToExchange = Score.Instance.score;

@@ -378,14 +378,14 @@ public static class SFX
         }
 
         // Seconds, used both as the fade duration and as the delay before the stop runs.
-        var vol = 1f;
+        var fadeSeconds = 1f;
 
-        MasterAudio.FadeBusToVolume("Loop", 0f, vol);
+        MasterAudio.FadeBusToVolume("Loop", 0f, fadeSeconds);
         int starts = tornadoStarts;
 
         // Requires Disaster.Instance to exist when this is called, since the delayed stop and bus
         // reset are scheduled through it.
-        Disaster.Instance.InvokeWithDelay(vol, () =>
+        Disaster.Instance.InvokeWithDelay(fadeSeconds, () =>
         {
             if (starts != tornadoStarts) return;
             MasterAudio.StopAllOfSound("Tornado");

@@ -231,26 +231,26 @@ public class Score : MonoBehaviour
     public int AddScore( int sc, int multi )
     {
         // Pays zero for multi 2 and grows fast: sc 5 with multi 4 gives 5*4*2*2*2 = 160.
-        int def = sc * multi * ( multi - 2 ) * ( multi - 2 ) * 2;
-        RegistrAchievement( def );
-        score += def;
-        fullScore += def;
+        int points = sc * multi * ( multi - 2 ) * ( multi - 2 ) * 2;
+        RegistrAchievement( points );
+        score += points;
+        fullScore += points;
         SetBestScore();
-        return def;
+        return points;
     }
 
-    private void RegistrAchievement( int dd )
+    private void RegistrAchievement( int points )
     {
         // Reaching a tier exactly counts; one add grants every tier it crosses.
-        if ( fullScore < 10000 && fullScore + dd >= 10000 )
+        if ( fullScore < 10000 && fullScore + points >= 10000 )
         {
             Achievements.RegisterAchievement( "Scientist" );
         }
-        if ( fullScore < 100000 && fullScore + dd >= 100000 )
+        if ( fullScore < 100000 && fullScore + points >= 100000 )
         {
             Achievements.RegisterAchievement( "MasterScientist" );
         }
-        if ( fullScore < 1000000 && fullScore + dd >= 1000000 )
+        if ( fullScore < 1000000 && fullScore + points >= 1000000 )
         {
             Achievements.RegisterAchievement( "ExpertScientist" );
         }

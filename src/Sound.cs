@@ -65,8 +65,8 @@ public static class Sound
 
     public static void Save()
     {
-        var json = JsonConvert.SerializeObject(Sound.json);
-        PlayerPrefs.SetString("SoundJSON", json);
+        var jsonString = JsonConvert.SerializeObject(Sound.json);
+        PlayerPrefs.SetString("SoundJSON", jsonString);
         PlayerPrefs.Save();
     }
 

@@ -67,8 +67,6 @@ public class TwitterController : MonoBehaviour
 
 	public void Login(System.Action OnSuccess)
 	{
-		// 需要判断网络是否可用 InternetConnected  
-		// 需要判断是否已经登录 NPBinding.Twitter.IsLoggedIn()  
 		if (!GameManager.Instance.InternetConnected || NPBinding.Twitter.IsLoggedIn())
 		{
 			// Offline or already signed in: returns without calling OnSuccess.

@@ -115,22 +115,22 @@ public static class World
         }
         // An unknown world unlocks this throwaway object, so nothing stored changes, though Save
         // still runs.
-        WorldMapJSON map0 = new WorldMapJSON();
+        WorldMapJSON worldMap = new WorldMapJSON();
         switch ( world )
         {
             case 0:
-                map0 = json.world0[map];
+                worldMap = json.world0[map];
                 break;
             case 1:
-                map0 = json.world1[map];
+                worldMap = json.world1[map];
                 break;
             case 2:
-                map0 = json.world2[map];
+                worldMap = json.world2[map];
                 break;
             default:
                 break;
         }
-        map0.Unlocked = true;
+        worldMap.Unlocked = true;
         Save();
     }
 
@@ -140,33 +140,33 @@ public static class World
     /// </summary>
     public static WorldMapJSON NextMap ( int world, int map )
     {
-        WorldMapJSON map0 = new WorldMapJSON();
+        WorldMapJSON worldMap = new WorldMapJSON();
         switch ( world )
         {
             case 0:
                 if ( map < 4 )
                 {
-                    map0 = json.world0[map + 1];
+                    worldMap = json.world0[map + 1];
                 }
                 else
                 {
-                    map0 = json.world1[0];
+                    worldMap = json.world1[0];
                 }
                 break;
             case 1:
                 if ( map < 4 )
                 {
-                    map0 = json.world1[map + 1];
+                    worldMap = json.world1[map + 1];
                 }
                 else
                 {
-                    map0 = json.world2[0];
+                    worldMap = json.world2[0];
                 }
                 break;
             case 2:
                 if ( map < 4 )
                 {
-                    map0 = json.world2[map + 1];
+                    worldMap = json.world2[map + 1];
                 }
                 else
                 {
@@ -177,7 +177,7 @@ public static class World
             default:
                 break;
         }
-        return map0;
+        return worldMap;
     }
 
     public static void UnlockNextMap ( WorldMapJSON nextMap )
