@@ -904,8 +904,7 @@ public class Helpers : MonoBehaviour
                         {
                             CrosshairImage.transform.rotation = Quaternion.Euler(0, 0, CrosshairImage.transform.rotation.eulerAngles.x);
                         }
-                        // Puts the swap arrow halfway between the two cells, half the
-                        // distance from the first.
+                        // Puts the swap arrow halfway between the two cells.
                         CrosshairImage.transform.position = Vector3.MoveTowards(cl.transform.position, selectedSwapCell.transform.position, distance / 2);
                         CrosshairImage.transform.localScale = Vector3.one;
                         CrosshairImageAdd.transform.localScale = Vector3.one;
